@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class Map : MonoBehaviour {
+
+    void Start () {
+	
+	}
+	
+	void Update () {
+	
+	}
+}

@@ -1,0 +1,98 @@
+using UnityEngine;
+using System;
+using System.Collections.Generic;
+
+public class ObjectPool : MonoBehaviour
+{
+		private int num = 0;
+		private int loop = 0;
+		private List<GameObject> MobList = new List<GameObject> ();
+		private Vector3 StartPoint = new Vector3 (1000, 0, 1000);
+
+		//----------------------------------------------------
+
+		public void Create (string _name, int _count)
+		{
+				GameObject ob = GameObject.Find ("4_ObjectPool");
+				Create (_name, _count, ob.transform);
+
+		}
+
+		public void Create (string _name, int _count, Transform _parent)
+		{
+                string str = string.Empty;
+
+				for (int i=0; i<_count; i++) {
+						GameObject ob = Instantiate (Resources.Load (_name), StartPoint, Quaternion.identity) as GameObject;
+						MobList.Add (ob);
+						ob.transform.parent = _parent;
+						ob.SetActive (false);
+
+						if (_name.IndexOf ("mob_") != -1 && Manager.Instance.MultyMode == Manager.MULTI.Master) {
+								int actnum = Manager.Instance.AddNetObject (ob, 0, false);
+                                str += actnum.ToString() + "/";
+						}
+				}
+
+				if (_name.IndexOf ("mob_") != -1 && Manager.Instance.MultyMode == Manager.MULTI.Master) {
+						string str2 = _name.Split ('/') [1] + "/" + _count + "/" + str;
+				}
+		}
+
+		public void DelAll ()
+		{
+				for (int i=0; i<MobList.Count; i++) {
+						Destroy (MobList [i]);
+				}
+
+		}
+
+		public GameObject Spawn (Vector3 _pos)
+		{
+				GameObject ob = null;
+				if (MobList [num] == null) {
+						num++;
+						loop++;
+						if (num >= MobList.Count)
+								num = 0;
+						if (loop >= MobList.Count) {
+								loop = 0;
+								ob.transform.position = _pos;
+								ob.SetActive (true);
+								NGUIDebug.Log ("Obj_Null");
+								return ob;
+						}
+						return Spawn (_pos);
+				} else {
+						ob = MobList [num];
+				}
+
+				if (ob.activeSelf) {
+						num++;
+						loop++;
+
+						if (num >= MobList.Count)
+								num = 0;
+
+						if (loop >= MobList.Count) {
+								loop = 0;
+								ob.transform.position = _pos;
+								ob.SetActive (true);
+								return ob;
+						}
+
+						return Spawn (_pos);
+				} else {
+						ob.transform.position = _pos;
+						ob.SetActive (true);
+
+						loop = 0;
+						num++;
+
+						if (num >= MobList.Count)
+								num = 0;
+				}
+
+				return ob;
+		}
+}

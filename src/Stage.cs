@@ -1,0 +1,108 @@
+/*
+ * Loads and saves a stage's road layout as XML. MapLoad spawns a prefab for each ROAD entry of
+ * Stage{stage}-{level}. MapSave records ROAD-tagged objects by name and other children of 2_Map
+ * with their position, writes the file and uploads it.
+ */
+using UnityEngine;
+using System.Xml;
+
+public class Stage : MonoBehaviour {
+	
+	public Stage()
+	{
+	}
+	
+	public void MapLoad(int stage,int level)
+	{
+		TextAsset textAsset = (TextAsset)Resources.Load("XML/MapData", typeof(TextAsset));
+		XmlDocument dom = new XmlDocument();
+		dom.XmlResolver = null;
+		dom.LoadXml(textAsset.text);
+		
+		// Each ROAD node's name child gives a prefab under PREFAB/, which is spawned at the
+		// origin.
+		XmlNodeList path = dom.SelectNodes("//Stage"+stage+"-"+level+"/ROAD");
+		
+		foreach(XmlElement e in path)
+		{
+			string str = e.SelectSingleNode("name").InnerText;
+
+			GameObject go = Instantiate(Resources.Load("PREFAB/"+str),new Vector3(0,0,0),Quaternion.identity) as GameObject;
+		}
+		
+		XmlNodeList posname = dom.SelectNodes("//Stage"+stage+"-"+level+"/ROAD");
+		
+		foreach(XmlElement e in path)
+		{
+
+		}
+	}
+	
+	/// <summary>
+	/// Starts from the XML/Map resource and appends one Stage{stage}-{level} element to its root,
+	/// but only if there is at least one ROAD object or other 2_Map child.
+	/// </summary>
+	public void MapSave(int stage,int level)
+	{
+		GameObject Obj = GameObject.Find("2_Map");
+		
+		TextAsset textAsset = (TextAsset)Resources.Load("XML/Map", typeof(TextAsset));
+		XmlDocument doc = new XmlDocument();
+		doc.XmlResolver = null;
+		
+		doc.LoadXml(textAsset.text);
+		
+		if(doc!=null)
+		{
+			XmlElement Ele = doc.CreateElement("Stage"+stage+"-"+level);
+			
+			GameObject[] uselessObj = GameObject.FindGameObjectsWithTag("ROAD");
+			
+			foreach(GameObject go in uselessObj)
+			{
+				xmlMapSaveElement(doc,"ROAD",go.name,Ele);
+				
+				doc.DocumentElement.AppendChild(Ele);
+			}
+			
+			for(int i = 0; i<Obj.transform.childCount; i++)
+			{
+				// ROAD children were written above, so only the rest are stored as name/x/z, e.g.
+				// child "Tree" at x 1.5, z 4 gives "Tree/1.5/4".
+				if(Obj.transform.GetChild(i).tag == "ROAD")
+					continue;
+				
+				string value = "";
+				
+				value += Obj.transform.GetChild(i).name + "/";
+				value += Obj.transform.GetChild(i).transform.position.x + "/";
+				value += Obj.transform.GetChild(i).transform.position.z;
+				
+				xmlMapSaveElement(doc,"STARTOBJ",value,Ele);
+				
+				doc.DocumentElement.AppendChild(Ele);
+			}
+		}
+		
+		// Writes a tick-stamped copy, a fixed-name copy that is read back and posted as form field
+		// "file", and a copy in the project's Resources.
+		doc.Save(Application.persistentDataPath.ToString() + "/MapData- " +System.DateTime.Now.Ticks.ToString() + ".xml");
+		doc.Save(Application.persistentDataPath.ToString() +  "/MapData.xml");
+		doc.Save(Application.dataPath + "/Resources/XML/MapData.xml");
+		
+		WWW file_ = new WWW("file:///" + Application.persistentDataPath.ToString() + "/MapData.xml"); //读取本地文档
+
+		
+		WWWForm wwwData=new WWWForm();
+		wwwData.AddBinaryData("file", file_.bytes,"MapData");
+		
+		// 업로드
+		WWW uploadURL = new WWW ("http://mapserver.example/noble/data/upload.php", wwwData);
+	}
+	
+	void xmlMapSaveElement(XmlDocument doc,string name, string value,XmlElement ParentEle){
+		XmlElement childEle=doc.CreateElement(name);
+		childEle.InnerText=value;
+		ParentEle.AppendChild(childEle);
+	}
+}

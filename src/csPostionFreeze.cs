@@ -1,0 +1,44 @@
+/*
+ * Pins the object to its parent each frame by zeroing its local position, then in LateUpdate
+ * restores the world x recorded in Start when x is set.
+ */
+using UnityEngine;
+
+public class csPostionFreeze : MonoBehaviour {
+    public bool x, y;
+	Vector3 pos_ ;	
+	// Use this for initialization
+	void Start () {
+
+        pos_ = this.transform.position;
+	
+	}
+	
+	// Update is called once per frame
+	void Update () {
+
+        // Update runs before LateUpdate, so the axis lock works on the reset position.
+        this.transform.localPosition = new Vector3(0,0,0);
+	}
+
+    void LateUpdate()
+    {
+        Vector3 pos = this.transform.position;
+        if (x)
+        {
+            if (this.transform.position.x != pos_.x)
+            {
+                pos.x = pos_.x;
+            }
+        }
+        if (y)
+        {
+            if (this.transform.position.x != pos_.y)
+            {
+                pos.y = 0;
+            }
+        }
+
+        this.transform.position = pos;
+    }
+}
