@@ -131,6 +131,8 @@ public class Costume : MonoBehaviour {
 	}
 	
 	public void chr_CoustumeUpdate(int n_){
+		for(int i=0;i<Preview.Length;i++)
+			Preview[i].SetActive(i == n_);
 	}
 	
 	public void ui_CoustumeUpdate(){

@@ -3,7 +3,7 @@ using UnityEngine;
 public class Debuff : MonoBehaviour {
 	public GameObject fx_obj;
 	public TYPE Type; public enum TYPE    {
-		Ice_slow
+		Ice_slow, slow, full
 	}
 	void Start () {
 		Combine();

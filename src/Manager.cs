@@ -9,7 +9,7 @@ using System.IO;
 public class Manager : MonoBehaviour {
 
     public enum ALRAM { petmoney, gift }
-    public enum GAMEMODE { Play, StageJump, TutorialWait, TutorialPlay, Enemy, EnemyMenu, Lobby, Death, Pause, Clear, RndPet, Loading }
+    public enum GAMEMODE { Play, StageJump, TutorialWait, TutorialPlay, Enemy, EnemyMenu, Lobby, Death, Pause, Clear, RndPet, Loading, Retry = 5, win_Revival = 2 }
     public enum SEND { Death, Clear }
     public enum MULTI { None, Master, Guest }
 
@@ -656,6 +656,7 @@ public class Manager : MonoBehaviour {
                 GameObject pt = Instantiate(Resources.Load("PREFAB/Pet/" + pet_), Player.Instance.transform.position, Quaternion.identity) as GameObject;
                 pt.name = pet_;
                 go_inPet = pt;
+                PET = pt.GetComponent<Pet>();
             }
         }
         else
@@ -1709,6 +1710,7 @@ public class Manager : MonoBehaviour {
 	
 	public void SendData(SEND _send)
     {
+        StartCoroutine(_send == SEND.Death ? IE_SendData_Death() : IE_SendData_Clear());
     }
     IEnumerator IE_SendData_Death()
     {
@@ -1815,9 +1817,4 @@ public class Manager : MonoBehaviour {
 
     //------------------------------------
     #endregion MonoBehaviour Functions
-}
-public class SpawnPrefab
-{
-    public string Path = string.Empty;
-    public Vector3 Pos = new Vector3(0, 0, 0);
 }

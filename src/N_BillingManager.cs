@@ -21,7 +21,7 @@ public class N_BillingManager : MonoBehaviour {
 			return;
 		}
 		
-		SA_Singleton<AndroidInAppPurchaseManager> instance = SA_Singleton<AndroidInAppPurchaseManager>.instance;
+		AndroidInAppPurchaseManager instance = SA_Singleton<AndroidInAppPurchaseManager>.instance;
 		
 		instance.addProduct(COINS_ITEM0);
 		instance.addProduct(COINS_ITEM1);

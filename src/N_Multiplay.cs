@@ -102,9 +102,9 @@ public class N_Multiplay : AndroidNativeExampleBase
 		csWeb.Instance.MessageDel();
 		Manager.Instance.MultyMode = Manager.MULTI.Master;
 		_go.SetActive(false);
-		csWeb.Instance.GetMessage();
 		csWeb.Instance.MessageSendId = 0;
 		csWeb.Instance.MessageGetId = 0;
+		csWeb.Instance.GetMessage();
 		ServerPlayerInit();
 	}
 
@@ -112,9 +112,9 @@ public class N_Multiplay : AndroidNativeExampleBase
 	{
 		Manager.Instance.MultyMode = Manager.MULTI.Guest;
 		_go.SetActive(false);
-		csWeb.Instance.GetMessage();
 		csWeb.Instance.MessageSendId = 0;
 		csWeb.Instance.MessageGetId = 0;
+		csWeb.Instance.GetMessage();
 		ServerPlayerInit();
 	}
 	
@@ -274,7 +274,7 @@ public class N_Multiplay : AndroidNativeExampleBase
 			Dummy.GetComponent<Dummy>().AttackThrow(int.Parse(_data[0]), 0);
 			break;
 			
-		case "pad": // 투사체 충돌
+		case "pae": // 투사체 충돌
 			Dummy.GetComponent<Dummy>().DummyAni.Attack(Player.Instance.AttackType, 0);
 			break;
 			

@@ -36,6 +36,7 @@ public class ObjectPool : MonoBehaviour
 
 				if (_name.IndexOf ("mob_") != -1 && Manager.Instance.MultyMode == Manager.MULTI.Master) {
 						string str2 = _name.Split ('/') [1] + "/" + _count + "/" + str;
+						N_Multiplay.Instance.SendMessage (str2, N_Multiplay.PACKAGE.MobCreate);
 				}
 		}
 

@@ -100,6 +100,7 @@ public class Partner : MonoBehaviour
 
 
 				isMove ();
+				DamageMove ();
 		}
 
 		void isMove ()

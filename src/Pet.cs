@@ -301,7 +301,7 @@ public class Pet : MonoBehaviour
 				if (AttackType == ATTACKTYPE.knight)
 						OnDeleyAttack (HitTime);
 				else if (AttackType == ATTACKTYPE.archer) {
-						if (TargetMob != null && TargetMob.GetComponent<Partner> ().GetHp () > 0)
+						if (TargetMob != null && TargetMob.GetComponent<Monster> ().GetHp () > 0)
 								StartCoroutine (IE_AttackThrow (HitTime, TargetMob.transform.position));
 						else
 								StartCoroutine (IE_AttackThrow (HitTime, Player.Instance.gameObject.transform.position));

@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 
 public class PetMenu : MonoBehaviour 
 {
@@ -339,6 +340,20 @@ public class PetMenu : MonoBehaviour
 		
 		bBoxOpen = true;
 		go_Box.animation.Play("item_box_PetOpen");
+		StartCoroutine(IE_BoxOpen(1.1f));
+	}
+	
+	IEnumerator IE_BoxOpen(float deley)
+	{
+		yield return new WaitForSeconds(deley);
+		go_Box.SetActive(false);
+		Instantiate(Resources.Load("FX/fx_PetBox"), TM_FxPoint.position, Quaternion.identity);
+		tmpPet = Instantiate(Resources.Load("PREFAB/Pet/" + RndPetName), go_Box.transform.position, Quaternion.identity) as GameObject;
+		tmpPet.transform.parent = go_Box.transform.parent;
+		tmpPet.GetComponent<Pet>().State = Pet.STATE.PetMenu;
+		csSound.Instance.Play(csSound.TYPE.Present);
+		RndMode();
+		btnBoxClose.SetActive(true);
 	}
 	
 	public void btn_RndBoxClose()

@@ -23,6 +23,7 @@ public class PetMenuUnit : MonoBehaviour
 	{	
 		if(UserRnd)
 		{
+			UserRnd_Move();
 		}
 		else
 		{

@@ -154,6 +154,7 @@ public class Player : MonoBehaviour
         isMonsterSlow();
         FootPrint_Del();
         isClickScale();
+        isJump();
         DamageScale();
         ItemMode_ChangePugg();
         ItemMode_Magnet();
@@ -418,7 +419,7 @@ public class Player : MonoBehaviour
                 // 구르기
                 case 0:
                     OnDodge();
-                    if (Manager.Instance.MultyMode != Manager.MULTYMODE.none)
+                    if (Manager.Instance.MultyMode != Manager.MULTI.None)
                     {
                         string pos_ = TargetPos.x + "/" + TargetPos.z + "/";
                         N_Multiplay.Instance.SendMessage(pos_, N_Multiplay.PACKAGE.PlayerDodgeStart);
@@ -426,7 +427,7 @@ public class Player : MonoBehaviour
                     break;
                 case 1:
                     OnFinish();
-                    if (Manager.Instance.MultyMode != Manager.MULTYMODE.none)
+                    if (Manager.Instance.MultyMode != Manager.MULTI.None)
                     {
                         string pos_ = TargetPos.x + "/" + TargetPos.z + "/";
                         N_Multiplay.Instance.SendMessage(pos_, N_Multiplay.PACKAGE.PlayerFinishStart);
@@ -548,7 +549,7 @@ public class Player : MonoBehaviour
             State = STATE.idle;
             AnimationUpdate();
 
-            if (Manager.Instance.MultyMode != Manager.MULTYMODE.none && !_dummy)
+            if (Manager.Instance.MultyMode != Manager.MULTI.None && !_dummy)
             {
                 string pos_ = transform.position.x + "/" + transform.position.z + "/";
                 N_Multiplay.Instance.SendMessage(pos_, N_Multiplay.PACKAGE.PlayerDodgeEnd);
@@ -1433,7 +1434,7 @@ public class Player : MonoBehaviour
 		{
 			attackT = Time.time;
 
-			if (Manager.Instance.MultyMode != Manager.MULTYMODE.none)
+			if (Manager.Instance.MultyMode != Manager.MULTI.None)
 			{
 				N_Multiplay.Instance.SendMessage("", N_Multiplay.PACKAGE.PlayerAttackMotion);
 			}
@@ -1475,7 +1476,7 @@ public class Player : MonoBehaviour
         tw_.Weapon.renderer.material = (Material)Resources.Load("FBX/item/Materials/Costume_" + Costume_Num + "_" + Costume_Color_W);
         tw_.FxNum = fxNum_;
 
-        if (Manager.Instance.MultyMode != Manager.MULTYMODE.none)
+        if (Manager.Instance.MultyMode != Manager.MULTI.None)
         {
             int netNum_ = Manager.Instance.AddNetObject(throw_, 0);
             string data_ = netNum_ + "/1";
@@ -1493,9 +1494,9 @@ public class Player : MonoBehaviour
             ttw_.Weapon.renderer.material = (Material)Resources.Load("FBX/item/Materials/Costume_" + Costume_Num + "_" + Costume_Color_W);
             fxNum_ = 6;
 
-            if (Manager.Instance.MultyMode != Manager.MULTYMODE.none)
+            if (Manager.Instance.MultyMode != Manager.MULTI.None)
             {
-                N_Multiplay.Instance.SendMessage("", N_Multiplay.PACKAGE.PlayerAttackStart);
+                N_Multiplay.Instance.SendMessage(Manager.Instance.AddNetObject(throw_two, 0) + "/1", N_Multiplay.PACKAGE.PlayerAttackStart);
             }
         }            
     }
@@ -1527,7 +1528,7 @@ public class Player : MonoBehaviour
             fx_.transform.parent = throw_.transform;
             tw_.Weapon.renderer.material.color = new Color(1, 0.494f, 0f);
 
-            if (Manager.Instance.MultyMode != Manager.MULTYMODE.none)
+            if (Manager.Instance.MultyMode != Manager.MULTI.None)
             {
                 string pos_ = tw_.TargetPos.x + "/" + tw_.TargetPos.z + "/";
                 N_Multiplay.Instance.SendMessage(pos_, N_Multiplay.PACKAGE.PlayerFinishEnd);

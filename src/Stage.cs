@@ -19,13 +19,13 @@ public class Stage : MonoBehaviour {
 		dom.XmlResolver = null;
 		dom.LoadXml(textAsset.text);
 		
-		// Each ROAD node's name child gives a prefab under PREFAB/, which is spawned at the
-		// origin.
+		// Each ROAD node's text, as MapSave writes it, names a prefab under PREFAB/, which is
+		// spawned at the origin.
 		XmlNodeList path = dom.SelectNodes("//Stage"+stage+"-"+level+"/ROAD");
 		
 		foreach(XmlElement e in path)
 		{
-			string str = e.SelectSingleNode("name").InnerText;
+			string str = e.InnerText;
 
 			GameObject go = Instantiate(Resources.Load("PREFAB/"+str),new Vector3(0,0,0),Quaternion.identity) as GameObject;
 		}

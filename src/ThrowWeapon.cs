@@ -229,7 +229,7 @@ public class ThrowWeapon : MonoBehaviour
         }
         // This plays on every call that gets past the bBoom check, including mob-mode calls with
         // no monster within AttackArea.
-        if (DeathSpawnFX != FX.LIST.NULL)
+        if (DeathSpawnFX != FX.LIST.None)
         {
             FX.Instance.Play(transform.position, DeathSpawnFX);
         }

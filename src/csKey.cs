@@ -4,6 +4,7 @@ using System.Collections.Generic;
 
 public partial class csKey {
 	
+	public enum GAMEMODE { Normal }	// PP_GAMEMODE: Manager.Start 의 기본 진행(플레이)
 	private static string EncryptCode = "0.qw1er2tyuiop[]5lkj3hgfd4sazx6c_vbnmQWERT7YUI-OP8ASD/FGH9JKLMNBVCXZ@";
 	
 	private static string[] PetAngry_List = new string[8]{"Pet_GoblinW01","Pet_Dragon01","Pet_ArmorW02","Pet_DevilkinW01","Pet_Rhipobaby01","Pet_Dolem03","Pet_Spider03","Pet_Rhipo03"};
@@ -493,7 +494,7 @@ public partial class csKey {
 		SetString ("PP_BAG",_str);
 	}
 	
-	public static bool AddBagItem(string name, bool _new){
+	public static bool AddBagItem(string name, bool _new = true){
 		if(_new){
 			int _newItemNum = GetInt("PP_NEWITEMCOUNT");
 			SetInt ("PP_NEWITEMCOUNT", _newItemNum + 1);
@@ -1010,6 +1011,20 @@ public partial class csKey {
 	#endregion
 	
 	#region << CASH >>
+	public static int GetCash(){
+		string[] _data = GetString("PP_PLAYERINFO").Split (new char[]{'/'});
+		
+		int num = int.Parse(_data[2].ToString());
+		int num02 = int.Parse(_data[13].ToString()) + 163;
+		int num03 = int.Parse(_data[48].ToString()) - 5741;
+		if(num == num02 && num == num03){
+			return num;
+		}else{
+			Debug.Log (num +" / "+ num02 +" / "+ num03);
+			return 0;
+		}
+	}
+	
 	//캐쉬 추가
 	public static void AddCash(int n){
 		string[] _data = GetString("PP_PLAYERINFO").Split (new char[]{'/'});

@@ -105,7 +105,7 @@ public class csStart : MonoBehaviour {
 
 		DontDestroyOnLoad( transform.gameObject );
 		
-		EncryptedPlayerPrefs.keys = new string[]{"KEY_PLACEHOLDER_0","KEY_PLACEHOLDER_1","KEY_PLACEHOLDER_2","KEY_PLACEHOLDER_3","KEY_PLACEHOLDER_4"};
+		EncryptedPlayerPrefs.keys = new string[]{"PREFS_KEY_PLACEHOLDER_0","PREFS_KEY_PLACEHOLDER_1","PREFS_KEY_PLACEHOLDER_2","PREFS_KEY_PLACEHOLDER_3","PREFS_KEY_PLACEHOLDER_4"};
 		
 		int n_teaserCount = UnityEngine.Random.Range(0,2);
 		
@@ -208,6 +208,14 @@ public class csStart : MonoBehaviour {
 				}
 			}
 			csKey.SetString( "PP_BAG" , _stringbuilder );
+		}
+
+		if(!csKey.HasKey( "PP_CARD" ))
+		{
+			string _stringbuilder = string.Empty;
+			for(int i=0; i<24; i++)
+				_stringbuilder += "0/";
+			csKey.SetString( "PP_CARD" , _stringbuilder );
 		}
 
 		if(!csKey.HasKey ("PP_DEATHTYPE")){

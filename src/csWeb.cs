@@ -8,6 +8,7 @@ public class csWeb : MonoBehaviour
     private static csWeb instance_;
 
     public enum SERVERTIME { petmoney, present }
+    public enum stThief { None, Get }
 
     string user_Php = "http://game-server.example/noble/php/user02.php";
     string user_ServerPhp = "http://game-server.example/noble/php/Server.php";
@@ -159,7 +160,7 @@ public class csWeb : MonoBehaviour
                 }
                 if (csKey.GetInt("PP_THIEF_PRESENT") == (int)stThief.Get)
                 {
-                    csKey.SetPetMoneyTime(ConnectTime);
+                    csKey.SetPresentTime(ConnectTime);
                     csKey.SetInt("PP_THIEF_PRESENT", (int)stThief.None);
                 }
             }
@@ -314,7 +315,7 @@ public class csWeb : MonoBehaviour
 
         wForm.AddField("select", "Get_Data");
         wForm.AddField("id", id_);
-        wForm.AddField("num", Get_MessageNum);
+        wForm.AddField("num", MessageGetId);
 
         WWW www = new WWW(user_ServerPhp, wForm);
         yield return www;
@@ -326,7 +327,7 @@ public class csWeb : MonoBehaviour
                 N_Multiplay.Instance.MessageAction(www.text.Trim());
                 NGUIDebug.Log(www.text.Trim());
 
-                Get_MessageNum++;
+                MessageGetId++;
             }
         }
         else
@@ -350,11 +351,11 @@ public class csWeb : MonoBehaviour
 
         wForm.AddField("select", "Create_Data");
         wForm.AddField("id", id_);
-        wForm.AddField("num", Send_MessageNum);
+        wForm.AddField("num", MessageSendId);
         wForm.AddField("data", _msg);
 
         WWW www = new WWW(user_ServerPhp, wForm);
-        Send_MessageNum++;
+        MessageSendId++;
 
         yield return www;
 

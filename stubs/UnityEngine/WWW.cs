@@ -1,6 +1,7 @@
 // Stands in for the engine's WWW and WWWForm: a real request (GET, or POST of the form: urlencoded,
 // or multipart once it holds binary data, as the engine does), started in the background at
-// construction; isDone turns true by itself. A file:/// URL reads the local file.
+// construction; isDone turns true by itself. A file:/// URL reads the local file ("file:///" + an
+// absolute path, as src/ writes it).
 // Host mapping (a setting, the URLs in src/ stay as written): WWW.HostMap maps a host name to
 // "127.0.0.1:port" (GameServer.Start fills it for game-server.example and mapserver.example);
 // the environment variable WWW_HOSTMAP="host=127.0.0.1:port,host2=..." overrides it.
@@ -36,8 +37,13 @@ namespace UnityEngine
 
 		public WWW(string url, WWWForm form)
 		{
-			if (url.StartsWith("file:")) { task = Task.Run(() => data = File.ReadAllBytes(new Uri(url).LocalPath)); task = task.ContinueWith(t => { if (t.IsFaulted) err = t.Exception.InnerException.Message; }); return; }
-			task = Send(MapUrl(url), form);
+			task = url.StartsWith("file:") ? Task.Run(() => ReadFile(url.Substring(7))) : Send(MapUrl(url), form);
+		}
+
+		void ReadFile(string path)
+		{
+			try { data = File.ReadAllBytes(path); }
+			catch (Exception e) { err = e.Message; }
 		}
 
 		async Task Send(string url, WWWForm form)
