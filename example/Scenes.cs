@@ -15,8 +15,9 @@ public static class Scenes
 	// What reflection cannot know, by "Type.field" (or "Type.field[i]", or "Type" for the object itself):
 	// [n] array length, - starts inactive, ! left empty (set at run time), +Comp a component on the
 	// placeholder, new a placeholder for a game component field, ^Key under another placeholder,
-	// =Key the component of that placeholder, @x,y,z local position, prefab=path a Resources prefab,
-	// on starts active (objects named win... start inactive), any other word a child the code finds by name or index (a/b:Comp+Comp, name- inactive, =text).
+	// =Key the component of that placeholder, @x,y,z local position, prefab=path a Resources prefab, on
+	// starts active (objects named win... start inactive), any other word a child the code finds by name
+	// or index (a/b:Comp+Comp, name- inactive, name:UILabel=text).
 	static readonly string[] Table =
 	{
 		"csStart.Teaser [2]", "csStart.btnStart -", "csStart.winTestId -",
@@ -24,33 +25,45 @@ public static class Scenes
 		"Manager.cPetMenu =Ngui.winPet",
 		"Ngui.Boss_Hp [3] - +FollowText +BossHpBar", "Ngui.winMenu on", "Ngui.winMenuWindow [5] -", "Ngui.winMenuWindow[2] +Mission",
 		"Ngui.winUpgradMenu [5] - ^Ngui.winMenuWindow[0]", "Ngui.winUpgradMenu[4] +Costume", "Ngui.cSkillInfo new ^Ngui.winUpgradMenu[2]",
-		"Ngui.ui_SkillBtn [6] +UISprite Label_LV:UILabel", "Ngui.winRivival - Label_txt:UILabel", "Ngui.winClearWindow - ChrFBX btn_Open",
+		"Ngui.ui_SkillBtn [6] +UISprite Label_LV:UILabel ^Ngui.winUpgradMenu[2]", "Ngui.winRivival - Label_txt:UILabel",
+		"Ngui.winClearWindow - ChrFBX btn_Open",
 		"Ngui.winNextLevelAlram - Label_newPet AlramLabel/Label_Clear0 AlramLabel/Label_Clear1 AlramLabel/Label_Clear2",
 		"Ngui.winItemCashRnd - Label_Main:UILabel", "Ngui.winInappAtfChose - +Inapp_Artfect", "Ngui.winStageReaward - +StageReward",
-		"Ngui.ui_KillBar 0 1 Label_Stage:UILabel", "Ngui.Laber_ItemCashRndExp [4]", "Ngui.ui_ItemCashRndExp [4]", "Ngui.ui_ClearStage -",
-		"Ngui.ui_Cash Label:UILabel", "Ngui.Sp_CashRndOK +UISprite +UIButton", "Ngui.winBag [3]", "Ngui.Bag_Label [3]",
-		"Ngui.Chr_Stat [3]", "Ngui.Stat_Label [3]", "Ngui.Stat_Money_Label [2]", "Ngui.Stat_Cash_Label [2]", "Ngui.Stat_Lv [2]",
-		"Ngui.Stat_Icon [2]", "Ngui.Stat_Main +TweenScale", "Ngui.ui_NewItem Label:UILabel", "Ngui.ui_NewMission Label:UILabel=0",
-		"Ngui.ui_NewSkill [6]", "Ngui.ui_NewUpgread [2]", "Ngui.go_btnRevival - Cash:UISprite", "Ngui.go_RevivalAdShow [2]", "Ngui.ui_KingSpeech -",
-		"Ngui.SlotItem [3] +UISprite +UIButton Label:UILabel", "Ngui.Label_CrownCount [4]", "Ngui.go_BuffTimer - Sprite:UISprite",
+		"Ngui.ui_KillBar 0 1 Label_Stage:UILabel ^Ngui.ui_inGame", "Ngui.HP ^Ngui.ui_inGame", "Ngui.HP_Label ^Ngui.ui_inGame",
+		"Ngui.inGame_Money ^Ngui.ui_inGame", "Ngui.ui_MoneyBouns ^Ngui.ui_inGame", "Ngui.Laber_ItemCashRndExp [4] ^Ngui.winItemCashRnd",
+		"Ngui.ui_ItemCashRndExp [4] ^Ngui.winItemCashRnd", "Ngui.ui_ClearStage -", "Ngui.ui_Cash Label:UILabel",
+		"Ngui.Sp_CashRndOK +UISprite +UIButton ^Ngui.winItemCashRnd", "Ngui.winBag [3]", "Ngui.Bag_Label [3] ^Ngui.winBag[2]",
+		"Ngui.Chr_Stat [3] ^Ngui.winUpgradMenu[0]", "Ngui.Stat_Label [3] ^Ngui.winUpgradMenu[0]", "Ngui.Stat_Money_Label [2] ^Ngui.winUpgradMenu[0]",
+		"Ngui.Stat_Cash_Label [2] ^Ngui.winUpgradMenu[0]", "Ngui.Stat_Lv [2] ^Ngui.winUpgradMenu[0]", "Ngui.Stat_Icon [2] ^Ngui.winUpgradMenu[0]",
+		"Ngui.Stat_Main +TweenScale ^Ngui.winUpgradMenu[0]", "Ngui.Stat_TypeIcon ^Ngui.winUpgradMenu[0]",
+		"Ngui.Stat_TypeLabel ^Ngui.winUpgradMenu[0]", "Ngui.Label_ClearBounsComment ^Ngui.winMenuWindow[0]", "Ngui.BagItem ^Ngui.winUpgradMenu[1]",
+		"Ngui.BagItemSelect ^Ngui.winUpgradMenu[1]", "Ngui.ui_NewItem Label:UILabel", "Ngui.ui_NewMission Label:UILabel=0", "Ngui.ui_NewSkill [7]",
+		"Ngui.ui_NewUpgread [2]", "Ngui.go_btnRevival - Cash:UISprite ^Ngui.winRivival", "Ngui.go_RevivalAdShow [2] - ^Ngui.winRivival",
+		"Ngui.ui_KingSpeech -", "Ngui.KingSpeech_Label ^Ngui.ui_KingSpeech",
+		"Ngui.SlotItem [3] +UISprite +UIButton Label:UILabel ^Ngui.winUpgradMenu[1]", "Ngui.Label_CrownCount [4] ^Ngui.winClearWindow",
+		"Ngui.Label_CrownCount[1] ^Ngui.winRivival", "Ngui.Label_CrownCount[3] ^Ngui.winRivival", "Ngui.lable_ArtfactBuff ^Ngui.winArtfactBuff",
+		"Ngui.img_ArtfactBuff ^Ngui.winArtfactBuff", "Ngui.SpawnCount_Lebel ^Ngui.winMenuWindow[3]", "Ngui.go_BuffTimer - Sprite:UISprite",
 		"Ngui.winPet - +PetMenu", "Ngui.go_GameText [3] -", "Ngui.go_btnPresent - win_Present-", "Ngui.ui_CartIn new -", "Ngui.go_END -",
-		"Ngui.go_btn_Sound [2] +UISprite +UIButton", "Ngui.go_ChrLock [1]", "Ngui.ui_ChrFbx +PlayerEtcTm", "Ngui.ui_btnStart +UISprite 0:UISprite 1:UISprite",
-		"Ngui.RevivalCashCount ^Ngui.go_btnRevival/Cash",
-		"PetMenu.go_win_PetUp [3]", "PetMenu.Label_PetUp_Price [2]", "PetMenu.Label_UpgreadAmount [2]", "PetMenu.Label_AddMoney +TweenAlpha +TweenPosition",
-		"PetMenu.Tuto -", "PetMenu.winRnd -", "PetMenu.winBox -", "PetMenu.btnBoxClose -", "PetMenu.go_Box +Animation ^PetMenu.winBox",
+		"Ngui.go_btn_Sound [2] +UISprite +UIButton ^Ngui.winMenuWindow[3]", "Ngui.go_ChrLock [1]", "Ngui.ui_ChrFbx +PlayerEtcTm",
+		"Ngui.ui_btnStart +UISprite 0:UISprite 1:UISprite", "Ngui.RevivalCashCount ^Ngui.go_btnRevival/Cash",
+		"PetMenu.go_win_PetUp [3]", "PetMenu.Label_PetUp_Price [2]", "PetMenu.Label_AddMoney +TweenAlpha +TweenPosition",
+		"PetMenu.Label_UpgreadAmount [2] ^PetMenu.go_winUpgread", "PetMenu.Label_UpgreadPrice ^PetMenu.go_winUpgread",
+		"PetMenu.Label_UpgreadMain ^PetMenu.go_winUpgread", "PetMenu.Tuto -", "PetMenu.winRnd -", "PetMenu.winBox -", "PetMenu.btnBoxClose -",
+		"PetMenu.go_Box +Animation ^PetMenu.winBox",
 		"PetMenuUnit.Menu =Ngui.winPet",
 		"Costume.img_btn_Buy [4] +UIButton", "Costume.Preview [4]", "Costume.go_ImgCash [4]", "Costume.go_In [4]", "Costume.go_Out [4]",
 		"Costume.go_winBuy - +TweenScale", "Costume.go_winConstum on +TweenScale", "Costume.go_btnCostumeChange [2]",
 		"Inapp_Artfect.go_winChoose -", "Mission List",
-		"Player.Mtl_Player [3]", "Player.ChrList [2] +Animator +PlayerEtcTm", "Player.TM_Head [2]", "Player.TM_R_Hand [2]",
-		"Player.Forward @0,0,1", "Player.TM_AttackPoint @0,0,1", "Player.TM_ThrowPoint @0,1,0", "Player.ui_ItemMode_Magnet -",
-		"Player.TargetMob !", "Player.TargetMob_two !", "Player.go_Weapon !", "Player.ChangeBone !",
+		"Player.Mtl_Player [3]", "Player.ChrList [2] +Animator +PlayerEtcTm", "Player.TM_Head [2]", "Player.TM_R_Hand [2]", "Player.Forward @0,0,1",
+		"Player.TM_AttackPoint @0,0,1", "Player.TM_ThrowPoint @0,1,0", "Player.ui_ItemMode_Magnet -", "Player.TargetMob !", "Player.TargetMob_two !",
+		"Player.go_Weapon !", "Player.ChangeBone !",
 		"PlayerEtcTm.TM_Head [2]", "PlayerEtcTm.TM_R_Hand [2]", "PlayerEtcTm.Go_PlayerList [2]",
-		"FollowText.gameCamera !", "FollowText.uiCamera !", "FollowText.Tm_Target !", "FollowObject.TM_FollowTarget !",
-		"N_Multiplay.Dummy !", "Dummy.DummyAni !", "Billboard.Camera !",
+		"FollowText.gameCamera !", "FollowText.uiCamera !", "FollowText.Tm_Target !", "FollowObject.TM_FollowTarget !", "N_Multiplay.Dummy !",
+		"Dummy.DummyAni !", "Billboard.Camera !",
 		"Monster AniObj/AniObj:Renderer", "Monster.AniObj +Animation", "Monster.go_Shadow +Renderer", "Monster.tm_AttackPoint +BoxCollider @0,0,0.5",
 		"Monster.Throw prefab=PREFAB/throw_mob", "Monster.TargetMob !", "Monster.Skill_SpawnMob !", "Monster.GuardianHelmetPoint @0,1.5,0",
-		"Pet.AniObj +Animation", "Pet.Throw prefab=PREFAB/throw_pickax01", "Partner.AniObj +Animation", "Partner.Forward @0,0,1", "Partner.TargetMob !",
+		"Pet.AniObj +Animation", "Pet.Throw prefab=PREFAB/throw_pickax01",
+		"Partner.AniObj +Animation", "Partner.Forward @0,0,1", "Partner.TargetMob !",
 		"ThrowWeapon Point", "ThrowWeapon.Weapon +Renderer", "ThrowWeapon.Target !",
 		"MissionBar.ui_star [3]", "MissionBar.ui_Btn +UISprite +UIButton +BoxCollider +UIButtonScale",
 	};
@@ -58,6 +71,7 @@ public static class Scenes
 	static Dictionary<string, string[]> spec;
 	// Placeholders of the scene being built, by "Type.field[i]", so that other fields can refer to them.
 	static readonly Dictionary<string, GameObject> made = new Dictionary<string, GameObject>();
+	static readonly List<(GameObject, string)> later = new List<(GameObject, string)>();
 	static readonly Assembly game = typeof(Manager).Assembly;
 
 	public static void Install()
@@ -69,9 +83,11 @@ public static class Scenes
 	public static void Load(string name)
 	{
 		made.Clear();
+		later.Clear();
 		if (name == Title) BuildTitle();
 		else if (name == "stage" || name == "Stage") BuildStage();
 		else Debug.Log("no scene named " + name);
+		foreach ((GameObject go, string parent) in later) go.transform.SetParent(Placeholder(parent), false);
 	}
 
 	static void BuildTitle()
@@ -121,7 +137,6 @@ public static class Scenes
 		foreach (string pet in PetNames())
 		{
 			GameObject unit = Child(menu.TM_PetList.gameObject, "Pet_" + n++);
-			unit.transform.localPosition = new Vector3(n * 1.05f, 0f, 0f);
 			GameObject model = Child(unit, pet);
 			model.AddComponent<Animation>();
 			Child(model, pet).AddComponent<Renderer>();
@@ -169,7 +184,8 @@ public static class Scenes
 			go.tag = "MOB";
 			go.AddComponent<BoxCollider>().isTrigger = true;
 			go.AddComponent<NetObjectNumber>();
-			Add(go, typeof(Monster));
+			BoxCollider hit = ((Monster)Add(go, typeof(Monster))).tm_AttackPoint.GetComponent<BoxCollider>();   // a spear's thrust
+			hit.tag = "ATTACKPOINT"; hit.isTrigger = true; hit.enabled = false;
 			if (go.name.Contains("_big")) go.transform.localScale = new Vector3(1.5f, 1.5f, 1.5f);
 		};
 		p["PREFAB/throw_"] = go => Throw(go, ThrowWeapon.TARGETTYPE.mob);
@@ -187,7 +203,7 @@ public static class Scenes
 		p["PREFAB/Dummy_Player"] = go => { go.AddComponent<Animator>(); Add(go, typeof(Dummy), typeof(ANI)); };
 		p["PREFAB/Weapon/item_weapon"] = go => Child(go, "Point");
 		p["PREFAB/ui_damageText"] = DamageText;
-		p["PREFAB/ui_PlayerdamageText"] = DamageText;
+		p["PREFAB/ui_PlayerdamageText"] = go => { DamageText(go); go.AddComponent<DestroyTime>().LifeTime = 1f; };
 		p["PREFAB/ngui_MissionBar"] = go => Add(go, typeof(MissionBar));
 		p["PREFAB/ngui_StageRewardUnit"] = go => { go.AddComponent<UIButton>(); Add(go, typeof(StageRewardUnit)); };
 		p["PREFAB/ui_ArtfactUnit"] = go =>
@@ -298,7 +314,7 @@ public static class Scenes
 				f.SetValue(owner, a);
 			}
 			else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(owner, Activator.CreateInstance(ft));
-			else f.SetValue(owner, Make(owner, f.Name, ft, key, s));
+			else f.SetValue(owner, Make(owner, f.Name, ft, key, new string[0]));
 		}
 	}
 
@@ -306,8 +322,8 @@ public static class Scenes
 	{
 		if (!typeof(UnityEngine.Object).IsAssignableFrom(type)) return null;
 		if (type == typeof(Material)) return new Material();
-		List<string> words = new List<string>(s);
-		words.AddRange(Spec(key));
+		List<string> words = new List<string>(Spec(key));
+		words.AddRange(s);
 		string share = words.Find(w => w.StartsWith("=")), prefab = words.Find(w => w.StartsWith("prefab="));
 		if (share != null) return made[share.Substring(1)].GetComponent(type);
 		if (prefab != null) return Resources.Load(prefab.Substring(7));
@@ -315,14 +331,15 @@ public static class Scenes
 		if (!(type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type) && (!gameType || words.Contains("new")))) return null;
 
 		string parent = words.Find(w => w.StartsWith("^"));
-		Transform at = owner.transform;
-		if (parent != null) { string[] p = parent.Substring(1).Split('/', 2); at = made[p[0]].transform; if (p.Length > 1) at = at.Find(p[1]); }
-		GameObject go = at.Find(name)?.gameObject ?? Child(at.gameObject, name);
+		Transform at = parent == null ? owner.transform : Placeholder(parent.Substring(1));
+		GameObject go = (at ?? owner.transform).Find(name)?.gameObject ?? Child((at ?? owner.transform).gameObject, name);
+		if (at == null) later.Add((go, parent.Substring(1)));   // its parent comes later in the owner's fields
 		made[key] = go;
+		if (words.Contains("-") || type == typeof(GameObject) && !words.Contains("on") && name.IndexOf("win", StringComparison.OrdinalIgnoreCase) >= 0) go.SetActive(false);
 		foreach (string w in words)
 		{
-			if (w == "-" || w != "on" && name.IndexOf("win", StringComparison.OrdinalIgnoreCase) >= 0 && !words.Contains("on")) go.SetActive(false);
-			else if (w.StartsWith("@")) { string[] v = w.Substring(1).Split(','); go.transform.localPosition = new Vector3(float.Parse(v[0]), float.Parse(v[1]), float.Parse(v[2])); }
+			if (w == "-" || w == "on") continue;
+			if (w.StartsWith("@")) { string[] v = w.Substring(1).Split(','); go.transform.localPosition = new Vector3(float.Parse(v[0]), float.Parse(v[1]), float.Parse(v[2])); }
 			else if (w.StartsWith("+")) Add(go, Find(w.Substring(1)));
 			else if (!w.StartsWith("[") && !w.StartsWith("^") && w != "new") Children(go, w);
 		}
@@ -344,6 +361,13 @@ public static class Scenes
 		if (inactive) at.gameObject.SetActive(false);
 		if (comps != null) foreach (string c in comps.Split('+')) Add(at.gameObject, Find(c));
 		if (text != null) at.GetComponent<UILabel>().text = text;
+	}
+
+	static Transform Placeholder(string path)
+	{
+		string[] p = path.Split('/', 2);
+		if (!made.TryGetValue(p[0], out GameObject go)) return null;
+		return p.Length > 1 ? go.transform.Find(p[1]) : go.transform;
 	}
 
 	static Type Find(string name)

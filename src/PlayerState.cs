@@ -30,8 +30,6 @@ public class PlayerState : MonoBehaviour {
 	static int[,] Chr_Stat = { {120, 0, 12, 2, 6, 5}, {100, 0, 10, 2, 5, 4} };
 	// 코스튬별 hp, str 증가 %
 	static int[] Costume_Per = { 0, 5, 10, 15, 20 };
-	// 스킬별 LV1 값 (str, heal, area, magnet), 레벨마다 (lv+1) 배
-	static int[,] Skill_Value = { {10, 0, 0, 0}, {20, 0, 15, 0}, {0, 30, 0, 0}, {5, 0, 0, 4}, {15, 0, 0, 0}, {25, 0, 0, 0} };
 	
 	int[] Value = new int[13];
 	bool bBuff;
@@ -42,10 +40,14 @@ public class PlayerState : MonoBehaviour {
 	
 	public int GetPlayerValue(STATTYPE _type) { return Value[(int)_type]; }
 	
-	// 사용 중인 스킬의 값 (배우지 않은 스킬은 lv -1 이라 0)
+	// 사용 중인 스킬의 값, 그 레벨의 XML/Skill 에서 (배우지 않은 스킬은 lv -1 이라 0)
 	public int GetSkillValue(SKILLVALUE _type) {
 		int num = SkillChange.Instance.SelectSkillNum;
-		return Skill_Value[num, (int)_type] * (csKey.GetSkillLv(num) + 1);
+		TextAsset textAsset = (TextAsset)Resources.Load("XML/Skill" , typeof(TextAsset));
+		XmlDocument xmlDoc = new XmlDocument();
+		xmlDoc.LoadXml(textAsset.text);
+		XmlNode node = xmlDoc.SelectSingleNode("//skill" + num + "_" + csKey.GetSkillLv(num) + "/" + _type);
+		return node == null ? 0 : int.Parse(node.InnerText);
 	}
 	
 	public void Initialize(int chrNum, int costumeNum) {

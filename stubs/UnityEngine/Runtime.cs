@@ -96,6 +96,7 @@ namespace UnityEngine
 			get
 			{
 				if (values != null && loadedFrom == File_) return values;
+				Save();
 				values = new Dictionary<string, string>();
 				loadedFrom = File_;
 				if (File.Exists(File_))
@@ -107,18 +108,22 @@ namespace UnityEngine
 				return values;
 			}
 		}
-		static void Save()
+		static bool dirty;
+		// Writes the file; the engine loop calls it at the end of each frame where something changed.
+		public static void Save()
 		{
-			Directory.CreateDirectory(Application.persistentDataPath);
+			if (!dirty) return;
+			dirty = false;
+			Directory.CreateDirectory(Path.GetDirectoryName(loadedFrom));
 			List<string> lines = new List<string>();
-			foreach (KeyValuePair<string, string> kv in Values) lines.Add(Uri.EscapeDataString(kv.Key) + "\t" + Uri.EscapeDataString(kv.Value));
-			File.WriteAllLines(File_, lines);
+			foreach (KeyValuePair<string, string> kv in values) lines.Add(Uri.EscapeDataString(kv.Key) + "\t" + Uri.EscapeDataString(kv.Value));
+			File.WriteAllLines(loadedFrom, lines);
 		}
-		static void Set(string key, string value) { Values[key] = value; Save(); }
+		static void Set(string key, string value) { Values[key] = value; dirty = true; }
 
 		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { if (Values.Remove(key)) Save(); }
-		public static void DeleteAll() { Values.Clear(); Save(); }
+		public static void DeleteKey(string key) { dirty |= Values.Remove(key); }
+		public static void DeleteAll() { Values.Clear(); dirty = true; }
 		public static void SetString(string key, string value) { Set(key, value); }
 		public static void SetInt(string key, int value) { Set(key, value.ToString(CultureInfo.InvariantCulture)); }
 		public static void SetFloat(string key, float value) { Set(key, value.ToString("R", CultureInfo.InvariantCulture)); }
