@@ -23,10 +23,10 @@ public static class Scenes
 		"csStart.Teaser [2]", "csStart.btnStart -", "csStart.winTestId -",
 		"Manager.GroundMap [2]", "Manager.go_PetBox +Animation", "Manager.GameCamera !", "Manager.go_Player !", "Manager.go_DamageText !",
 		"Manager.cPetMenu =Ngui.winPet",
-		"Ngui.Boss_Hp [3] - +FollowText +BossHpBar", "Ngui.winMenu on", "Ngui.winMenuWindow [5] -", "Ngui.winMenuWindow[2] +Mission",
+		"Ngui.Boss_Hp [3] - +FollowText +BossHpBar", "Ngui.winMenu on +lobby", "Ngui.winMenuWindow [5] -", "Ngui.winMenuWindow[2] +Mission",
 		"Ngui.winUpgradMenu [5] - ^Ngui.winMenuWindow[0]", "Ngui.winUpgradMenu[4] +Costume", "Ngui.cSkillInfo new ^Ngui.winUpgradMenu[2]",
 		"Ngui.ui_SkillBtn [6] +UISprite Label_LV:UILabel ^Ngui.winUpgradMenu[2]", "Ngui.winRivival - Label_txt:UILabel",
-		"Ngui.winClearWindow - ChrFBX btn_Open",
+		"Ngui.winClearWindow - ChrFBX:TimesScale btn_Open",
 		"Ngui.winNextLevelAlram - Label_newPet AlramLabel/Label_Clear0 AlramLabel/Label_Clear1 AlramLabel/Label_Clear2",
 		"Ngui.winItemCashRnd - Label_Main:UILabel", "Ngui.winInappAtfChose - +Inapp_Artfect", "Ngui.winStageReaward - +StageReward",
 		"Ngui.ui_KillBar 0 1 Label_Stage:UILabel ^Ngui.ui_inGame", "Ngui.HP ^Ngui.ui_inGame", "Ngui.HP_Label ^Ngui.ui_inGame",
@@ -126,7 +126,6 @@ public static class Scenes
 		Add(new GameObject("csWeb"), typeof(csWeb));
 		Add(new GameObject("N_Multiplay"), typeof(N_Multiplay));
 		Add(new GameObject("PlayerState"), typeof(PlayerState));
-		Add(new GameObject("lobby"), typeof(lobby));
 		Add(new GameObject("2_Map"), typeof(Map), typeof(Ground), typeof(Stage), typeof(Navigation));
 		new GameObject("3_Editbox");
 		new GameObject("4_ObjectPool");
@@ -197,7 +196,7 @@ public static class Scenes
 		p["PREFAB/Partner_"] = go =>
 		{
 			MakeItem(go, (int)global::Item.TYPE.partner);
-			Add(go, typeof(Partner));
+			((Partner)Add(go, typeof(Partner))).HP = 2;   // a prefab sets its hp; 0 would leave it unhurtable
 		};
 		p["PREFAB/Pet/"] = go => { go.tag = "PET"; Add(go, typeof(Pet)); };
 		p["PREFAB/Dummy_Player"] = go => { go.AddComponent<Animator>(); Add(go, typeof(Dummy), typeof(ANI)); };

@@ -362,6 +362,7 @@ public class PetMenu : MonoBehaviour
 		winRnd.SetActive(false);
 		winBox.SetActive(false);
 		btnBoxClose.SetActive(false);
+		PetCount = GetPetTotalCount();
 		PutPetCountText();	
 		Manager.Instance.GameMode = Manager.GAMEMODE.Lobby;
 	}	

@@ -1329,6 +1329,7 @@ public class Player : MonoBehaviour
             {
                 Ngui.Instance.ui_ShowGameText(Ngui.GAMETEXT.gameover, -1); 
                 Manager.Instance.AddKey_StageInfo();
+                Manager.Instance.SendData(Manager.SEND.Death);
                 csKey.Set_MissionData("Death");
 
                 // 플레이어 사망처리 실행

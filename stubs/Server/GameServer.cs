@@ -57,6 +57,7 @@ public class GameServer
 			try { answer = Answer(c.Request); } catch (Exception e) { Console.Error.WriteLine("GameServer: " + e.Message); }
 			c.Response.StatusCode = answer == null ? 404 : 200;
 			byte[] b = Encoding.UTF8.GetBytes(answer ?? "");
+			c.Response.ContentLength64 = b.Length;   // one write, not chunked: no delayed-ACK wait per request
 			c.Response.OutputStream.Write(b, 0, b.Length);
 			c.Response.Close();
 		}

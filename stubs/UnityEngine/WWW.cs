@@ -28,6 +28,7 @@ namespace UnityEngine
 	{
 		public static readonly Dictionary<string, string> HostMap = new Dictionary<string, string>();
 		static readonly HttpClient client = new HttpClient();
+		static Task last = Task.CompletedTask;
 
 		readonly Task task;
 		byte[] data = new byte[0];
@@ -37,7 +38,8 @@ namespace UnityEngine
 
 		public WWW(string url, WWWForm form)
 		{
-			task = url.StartsWith("file:") ? Task.Run(() => ReadFile(url.Substring(7))) : Send(MapUrl(url), form);
+			if (url.StartsWith("file:")) task = Task.Run(() => ReadFile(url.Substring(7)));
+			else lock (client) task = last = last.ContinueWith(_ => Send(MapUrl(url), form)).Unwrap();   // sent in the order made, one at a time
 		}
 
 		void ReadFile(string path)
@@ -80,6 +82,9 @@ namespace UnityEngine
 		}
 
 		public bool isDone { get { return task.IsCompleted; } }
+		// The host's frames are simulated time: a coroutine that yields a request lets it finish (up to 5 s of
+		// real time) before its next frame, so answers arrive at the same frame however fast frames run.
+		internal bool Finish() { return task.Wait(5000); }
 		// Read before isDone, these wait for the request, so a caller that does not yield still gets the result.
 		public byte[] bytes { get { task.Wait(); return data; } }
 		public string text { get { return Encoding.UTF8.GetString(bytes); } }
