@@ -42,21 +42,20 @@ public class Manager : MonoBehaviour {
     public static Dictionary<int, GameObject> NetObject = new Dictionary<int, GameObject>();
     public int AddNetObject(GameObject _go, int _n = 0, bool _set = false)
     {
+        int num_ = _n;
         if (_set == false)
         {
             if (MultyMode == MULTI.Master)
-                NetObjectNum++;
+                num_ = ++NetObjectNum;
             else
-                NetObjectNum--;
+                num_ = --NetObjectNum;
         }
-        else
-            NetObjectNum = _n;
 
         Debug.Log(_go.name);
-        _go.GetComponent<NetObjectNumber>().Num = NetObjectNum;
-        NetObject.Add(NetObjectNum, _go);
+        _go.GetComponent<NetObjectNumber>().Num = num_;
+        NetObject.Add(num_, _go);
         
-        return NetObjectNum;
+        return num_;
     }
     public GameObject GetNetObject(int _num)
     {
@@ -276,6 +275,7 @@ public class Manager : MonoBehaviour {
         Ngui.Instance.OnSoundBgm(csKey.GetInt("PP_SOUNDBGM"));
 
         NetObjectNum = 0;
+        NetObject.Clear();
         PetCheck();
         ScoreSubmit(); // 점수 제출
 

@@ -2299,6 +2299,7 @@ public class Ngui : MonoBehaviour
 
 	public void KingSpeechLoad(int n)
 	{
+		SpeechLine = 0;
 		TextAsset textAsset = (TextAsset)Resources.Load("XML/KingSpeech" , typeof(TextAsset));
 		XmlDocument xmlDoc = new XmlDocument();
 		xmlDoc.LoadXml(textAsset.text);
@@ -2338,6 +2339,7 @@ public class Ngui : MonoBehaviour
 	{
 		sSpeech = new string[1];
 		SpeechCount = 1;
+		SpeechLine = 0;
 		sSpeech[0] = "그대의 집에서 " + _name + "  가 돈 " + _money + " 을 훔쳐 갔구나.... ";
 		KingSpeech();
 	}

@@ -284,7 +284,7 @@ public class csStart : MonoBehaviour {
 								if (i == 2) {
 										_stringbuilder += "120/";
 								} else if (i == 3) {
-										_stringbuilder += "2/";
+										_stringbuilder += "0/";
 								} else if (i == 10) {
 										_stringbuilder += "-1_-1_0/";
 								} else if (i == 13) {

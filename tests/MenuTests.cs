@@ -279,13 +279,13 @@ public class MenuTests : GameTest
 	{
 		ToLobby();
 		GameObject offer = new GameObject("offer");   // a store item that a paying player no longer sees
-		offer.SetActive(false);
 		offer.AddComponent<BuyHide>();
+		Assert.True(offer.activeSelf);   // a new save has not paid
+		csKey.BuyBag(2);   // paid in the store: set here by the test alone
+		offer.SetActive(false);
 		offer.SetActive(true);
-		Assert.False(offer.activeSelf);   // a new save counts as paid (bag 2)
+		Assert.False(offer.activeSelf);
 		LockBag();
-		offer.SetActive(true);
-		Assert.True(offer.activeSelf);
 
 		foreach (string a in new[] { "a0_0", "b0_0", "c0_0" }) csKey.AddBagItem(a);
 		Do("press Ngui win_UpgradeOpen");

@@ -114,7 +114,7 @@ public class GooglePlayerTemplate { public string playerId; }
 public class GooglePlayManager : SA_Singleton<GooglePlayManager>
 {
 	public GooglePlayerTemplate player;
-	public void SubmitScoreById(string leaderboardId, int score) { }
+	public void SubmitScoreById(string leaderboardId, int score) { Debug.Log("leaderboard " + leaderboardId + ": " + score); }
 }
 
 // Real-time multiplayer: no room, no invitation, nothing is sent.
