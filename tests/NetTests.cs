@@ -30,7 +30,6 @@ public class NetTests : GameTest
 		ToLobby();
 		csKey.AddBagItem("f0_0");   // an artifact of the second throw, put in a slot as the bag does
 		csKey.PutSlotItem(0);
-		Manager.NetObject.Clear();   // static, outlives earlier runs (see the report)
 		Do("press N_Multiplay btn_PhpServerMaster btn_Master");
 		Do("wait 7");
 		Do("press N_Multiplay SendMessage 0 PlayerAttackEnd");
@@ -41,11 +40,10 @@ public class NetTests : GameTest
 		Assert.Contains(Enumerable.Range(1, sent.Count - 2), i => sent[i].StartsWith("pas@") && sent[i + 1].StartsWith("pas@"));   // a double throw
 		Assert.All(sent.Where(m => m.StartsWith("pas@")), m => Id(m));
 		Assert.Contains("pae@0", sent);
-		Assert.DoesNotContain("moh@0/", sent);   // no boss yet (see the report)
+		Assert.DoesNotContain("moh@0/", sent);   // no boss yet
 
 		// The guest's device starts the stage afresh and polls the master's messages from the first.
 		Do("press Ngui btn_lobby");
-		Manager.NetObject.Clear();
 		Do("press N_Multiplay btn_PhpServerGuest btn_Guest");
 		for (int i = 0; i < 500 && csWeb.Instance.MessageGetId < sent.Count; i++) Do("frames 1");
 		Assert.Equal(sent.Count, csWeb.Instance.MessageGetId);
@@ -67,6 +65,7 @@ public class NetTests : GameTest
 			Assert.Equal(shown.ContainsKey(id), mob.transform.position != new Vector3(100f, 0f, 0f));
 			if (!shown.TryGetValue(id, out bool on) || !on) Assert.False(mob.activeSelf);
 		}
+		NoExceptions();
 	}
 
 	[Fact]
