@@ -7,8 +7,6 @@ using Xunit;
 
 public class BootTests : GameTest
 {
-	static Manager M => Manager.Instance;
-	static Ngui N => Ngui.Instance;
 	// Server seconds as csWeb counts them.
 	static long ServerNow => DateTimeOffset.UtcNow.ToUnixTimeSeconds() - 1424640388;
 

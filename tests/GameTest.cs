@@ -9,6 +9,8 @@ using Xunit;
 
 public abstract class GameTest : IDisposable
 {
+	protected static Manager M => Manager.Instance;
+	protected static Ngui N => Ngui.Instance;
 	protected readonly Session S;
 	protected readonly string Dir;
 

@@ -7,7 +7,6 @@ using Xunit;
 
 public class MenuRewardTests : GameTest
 {
-	static Ngui N { get { return Ngui.Instance; } }
 
 	// The pet window opens once the server's time has come back (a real request to the local server).
 	PetMenu OpenPets()

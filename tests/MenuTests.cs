@@ -8,7 +8,6 @@ using ST = PlayerState.STATTYPE;
 
 public class MenuTests : GameTest
 {
-	static Ngui N { get { return Ngui.Instance; } }
 	static int Stat(ST t) { return PlayerState.Instance.GetPlayerValue(t); }
 	static int StatSum() { return Enum.GetValues(typeof(ST)).Cast<ST>().Sum(Stat); }
 

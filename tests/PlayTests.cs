@@ -8,9 +8,7 @@ using Xunit;
 
 public class PlayTests : GameTest
 {
-	static Manager M => Manager.Instance;
 	static Player P => Player.Instance;
-	static Ngui N => Ngui.Instance;
 	static int Hp => int.Parse(P.GetCurrentHp_Sp().Split('/')[0]);
 	static GameObject[] Tagged(string tag) => GameObject.FindGameObjectsWithTag(tag);
 	static GameObject Drop(string prefab, Vector3 at) => (GameObject)UnityEngine.Object.Instantiate(Resources.Load("PREFAB/" + prefab), at, Quaternion.identity);
