@@ -78,7 +78,7 @@ public class BootTests : GameTest
 	}
 
 	[Fact]
-	public void BackKeyPausesPlayAndDebugKeysSetGameSpeed()
+	public void BackKeyPausesPlayAndDebugKeysSetGameSpeedAndSkipAStage()
 	{
 		ToLobby();
 		Do("press Ngui btn_start");
@@ -96,6 +96,10 @@ public class BootTests : GameTest
 		Assert.Equal(0.1f, Time.timeScale);
 		Do("key e");
 		Assert.Equal(1f, Time.timeScale);
+		Do("wait 1");
+		int stage = M.currentStage;
+		Do("key x");   // skips to the next stage
+		Assert.Equal(stage + 1, M.currentStage);
 		NoExceptions();
 	}
 
