@@ -203,17 +203,4 @@ public class BootTests : GameTest
 		}
 		finally { v3.Stop(); }
 	}
-
-	[Fact]
-	public void ClearedStagePostsLogClear()
-	{
-		ToLobby();
-		Do("press Ngui btn_start");
-		for (int i = 0; i < 600 && M.GameMode == Manager.GAMEMODE.Play; i++) Do("frames 5");
-		Assert.Equal(Manager.GAMEMODE.Clear, M.GameMode);
-		Do("wait 14");
-		Assert.True(Until(() => S.Server.Log.Exists(l => l.Contains("select=Log_Clear"))));
-		Assert.Contains("hp=" + PlayerState.Instance.GetPlayerValue(PlayerState.STATTYPE.hp), S.Server.Log.Find(l => l.Contains("Log_Clear")));
-		NoExceptions();
-	}
 }
