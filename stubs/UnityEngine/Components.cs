@@ -130,7 +130,6 @@ namespace UnityEngine
 	public class Material : Object
 	{
 		public Color color = Color.white;
-		public Texture mainTexture;
 	}
 
 	public class Renderer : Component
@@ -185,11 +184,10 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1f;
-		public bool loop, mute, isPlaying;
-		public AudioClip lastOneShot;
+		public bool isPlaying;
 		public void Play() { isPlaying = true; }
 		public void Stop() { isPlaying = false; }
-		public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { lastOneShot = clip; }
+		public void PlayOneShot(AudioClip clip, float volumeScale = 1f) { }
 	}
 
 	public class ParticleSystem : Component

@@ -28,7 +28,6 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object original) { return Cloner.Clone(original, null, null); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Clone(original, position, rotation); }
-		public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null, null); }
 
 		public static void Destroy(Object obj) { Destroy(obj, 0f); }
 		public static void Destroy(Object obj, float t)
@@ -36,7 +35,6 @@ namespace UnityEngine
 			if (obj == null) return;
 			EngineHost.ScheduleDestroy(obj, Time.time + t);
 		}
-		public static void DestroyImmediate(Object obj) { if (obj != null) EngineHost.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object obj)
 		{
 			GameObject go = obj as GameObject ?? (obj as Component)?.gameObject;
@@ -61,10 +59,7 @@ namespace UnityEngine
 
 		public T GetComponent<T>() where T : class { return gameObject.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
-		public Component GetComponent(string type) { return gameObject.GetComponent(type); }
 		public T[] GetComponents<T>() where T : class { return gameObject.GetComponents<T>(); }
-		public T GetComponentInChildren<T>() where T : class { return gameObject.GetComponentInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : class { return gameObject.GetComponentsInChildren<T>(includeInactive); }
 		public void SendMessage(string methodName, object value = null) { gameObject.SendMessage(methodName, value); }
 
 		public Renderer renderer { get { return gameObject.renderer; } }
@@ -119,11 +114,8 @@ namespace UnityEngine
 		{
 			return StartCoroutine((IEnumerator)EngineHost.Invoke(this, methodName, value));
 		}
-		public void StopCoroutine(string methodName) { }
 		public void StopAllCoroutines() { foreach (Coroutine co in routines) co.done = true; routines.Clear(); }
 		public void Invoke(string methodName, float time) { invokes.Add(new KeyValuePair<float, string>(Time.time + time, methodName)); }
-		public void CancelInvoke() { invokes.Clear(); }
-		public static void print(object message) { Debug.Log(message); }
 	}
 
 	public sealed class GameObject : Object
@@ -179,33 +171,11 @@ namespace UnityEngine
 			foreach (Component c in components) if (type.IsInstanceOfType(c)) return c;
 			return null;
 		}
-		public Component GetComponent(string type)
-		{
-			foreach (Component c in components) if (c.GetType().Name == type) return c;
-			return null;
-		}
 		public T[] GetComponents<T>() where T : class
 		{
 			List<T> list = new List<T>();
 			foreach (Component c in components) if (c is T t) list.Add(t);
 			return list.ToArray();
-		}
-		public T GetComponentInChildren<T>() where T : class
-		{
-			T[] all = GetComponentsInChildren<T>();
-			return all.Length > 0 ? all[0] : null;
-		}
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : class
-		{
-			List<T> list = new List<T>();
-			Collect(this, includeInactive, list);
-			return list.ToArray();
-		}
-		static void Collect<T>(GameObject go, bool inactive, List<T> list) where T : class
-		{
-			if (!inactive && !go.activeInHierarchy && !go.isAsset) return;
-			list.AddRange(go.GetComponents<T>());
-			foreach (Transform child in go.transform) Collect(child.gameObject, inactive, list);
 		}
 
 		public void SendMessage(string methodName, object value = null)
@@ -221,7 +191,6 @@ namespace UnityEngine
 			return null;
 		}
 		static string Path(GameObject go) { Transform p = go.transform.parent; return p == null ? go.name : Path(p.gameObject) + "/" + go.name; }
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 		public static GameObject FindGameObjectWithTag(string tag)
 		{
 			GameObject[] all = FindGameObjectsWithTag(tag);

@@ -10,47 +10,42 @@ namespace UnityEngine
 {
 	public static class Time
 	{
-		public static float time, deltaTime, unscaledDeltaTime, realtimeSinceStartup;
+		public static float time, deltaTime;
 		public static float timeScale = 1f;
 		public static int frameCount;
 	}
 
 	public enum KeyCode { None, Escape }
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 	public struct Touch
 	{
 		public Vector2 position;
-		public int fingerId;
-		public TouchPhase phase;
 	}
 
 	// Keys, mouse and touches are set by the host for one frame.
 	public static class Input
 	{
 		public static Vector3 mousePosition;
-		static HashSet<string> down = new HashSet<string>(), up = new HashSet<string>(), held = new HashSet<string>();
+		static HashSet<string> down = new HashSet<string>(), up = new HashSet<string>();
 		static bool mouseDown;
 		static List<Touch> touches = new List<Touch>();
 
 		public static bool GetKeyDown(string key) { return down.Contains(key); }
 		public static bool GetKeyDown(KeyCode key) { return down.Contains(Name(key)); }
 		public static bool GetKeyUp(string key) { return up.Contains(key); }
-		public static bool GetKey(string key) { return held.Contains(key); }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && mouseDown; }
 		public static int touchCount { get { return touches.Count; } }
 		public static Touch GetTouch(int index) { return touches[index]; }
 
 		static string Name(KeyCode key) { return key.ToString().ToLowerInvariant(); }
-		public static void PressKey(string key) { down.Add(key); held.Add(key); }
-		public static void ReleaseKey(string key) { up.Add(key); held.Remove(key); }
+		public static void PressKey(string key) { down.Add(key); }
+		public static void ReleaseKey(string key) { up.Add(key); }
 		public static void Click(Vector2 screenPoint) { mousePosition = screenPoint; mouseDown = true; }
 		public static void SetTouches(params Vector2[] points)
 		{
 			touches.Clear();
-			for (int i = 0; i < points.Length; i++) touches.Add(new Touch { position = points[i], fingerId = i });
+			for (int i = 0; i < points.Length; i++) touches.Add(new Touch { position = points[i] });
 		}
 		internal static void EndFrame() { down.Clear(); up.Clear(); mouseDown = false; touches.Clear(); }
-		internal static void Clear() { EndFrame(); held.Clear(); }
 	}
 
 	public static class Screen
@@ -80,8 +75,6 @@ namespace UnityEngine
 	{
 		public static Action<string> Output = Console.WriteLine;
 		public static void Log(object message) { Output(message == null ? "Null" : message.ToString()); }
-		public static void LogWarning(object message) { Log(message); }
-		public static void LogError(object message) { Log(message); }
 		public static void LogException(Exception e) { Output("Exception: " + e); }
 	}
 
@@ -151,7 +144,6 @@ namespace UnityEngine
 		static Dictionary<string, Object> loaded = new Dictionary<string, Object>();
 
 		public static Object Load(string path) { return Load(path, null); }
-		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
 		public static Object Load(string path, Type type)
 		{
 			string file = Path.Combine(Application.dataPath, "Resources", path);
