@@ -310,6 +310,7 @@ public class Manager : MonoBehaviour {
         MoneyPoolList.Create("PREFAB/item_money", 50);
 
         int gameMode = csKey.GetInt("PP_GAMEMODE");
+        FX.Instance.Initialize();   // 로비에서도 FX 사용
 
         if (csKey.GetInt("PP_NEWPET") == 1)
             Ngui.Instance.ui_NewPet.SetActive(true);
@@ -849,6 +850,7 @@ public class Manager : MonoBehaviour {
         switch (GameMode)
         {
             case GAMEMODE.Play:
+            case GAMEMODE.Pause:
                 if (!Ngui.Instance.winMenu.activeSelf)
                 {
                     if (Ngui.Instance.winPause.activeSelf)

@@ -715,6 +715,7 @@ public class Ngui : MonoBehaviour
 	
 	public void win_DeathMenuOpen()
 	{
+		csKey.SetInt("PP_GAMEMODE",(int)Manager.GAMEMODE.Death);
 		winDeath.SetActive(true);
 	}
 	
@@ -2295,6 +2296,39 @@ public class Ngui : MonoBehaviour
 		}
 		
 		
+	}
+
+	// 스테이지 점프 창: 이 그룹에서 도달한 가장 높은 레벨부터 시작
+	public void btn_StageJump()
+	{
+		int level = csKey.GetCurrentLevelGroup();
+		int _hight = System.Math.Min(csKey.GetHightLevel(), (level * 3) + 2);
+		csKey.SetCurrentStage(Xml_GetStageNum(_hight - csKey.GetStageLevelUpBlock()));
+		btn_StageJumpFirst();
+	}
+
+	// 스테이지 점프 창: 그룹의 처음부터 시작
+	public void btn_StageJumpFirst()
+	{
+		winStageJump.SetActive(false);
+		ui_PlayStart();
+	}
+
+	// 이어하기 창: 저장된 스테이지부터 (새로 시작하기는 btn_ReStart)
+	public void btn_StageLoad()
+	{
+		winStageLoad.SetActive(false);
+		Time.timeScale = 1;
+		ui_PlayStart();
+	}
+
+	private void ui_PlayStart()
+	{
+		ui_ShowGameText(GAMETEXT.start);
+		ui_inGameUi(true);
+		Manager.Instance.GameMode = Manager.GAMEMODE.Play;
+		Manager.Instance.Initialize();
+		Player.Instance.b_damageScale = true;
 	}
 
 	public void KingSpeechLoad(int n)

@@ -1354,7 +1354,7 @@ public class Player : MonoBehaviour
         if (currentHp <= 0 && Manager.Instance.GameMode != Manager.GAMEMODE.Death)
         {
             Manager.Instance.GameMode = Manager.GAMEMODE.Death;
-            csKey.SetInt("PP_GAMEMODE", 6);
+            csKey.SetInt("PP_GAMEMODE", (int)Manager.GAMEMODE.win_Revival);
             Ngui.Instance.win_RevivalOpen();
         }
     }

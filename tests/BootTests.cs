@@ -88,7 +88,7 @@ public class BootTests : GameTest
 		float t = Time.time;
 		Do("wait 1");
 		Assert.Equal(t, Time.time);
-		Do("press Ngui win_PauseClose");
+		Do("key escape");   // the back key closes the pause too
 		Assert.Equal(Manager.GAMEMODE.Play, M.GameMode);
 		Assert.False(N.winPause.activeSelf);
 		Assert.Equal(1f, Time.timeScale);

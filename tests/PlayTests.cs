@@ -40,6 +40,10 @@ public class PlayTests : GameTest
 		Do("press Ngui btn_start");
 		Assert.True(N.winStageJump.activeSelf);
 		Assert.NotEqual(Manager.GAMEMODE.Play, M.GameMode);
+		Do("press Ngui btn_StageJump");                  // to the group's furthest level
+		Assert.False(N.winStageJump.activeSelf);
+		Assert.Equal(Manager.GAMEMODE.Play, M.GameMode);
+		Assert.Equal(Ngui.Xml_GetStageNum(2), M.currentStage);
 		NoExceptions();
 	}
 
@@ -56,6 +60,9 @@ public class PlayTests : GameTest
 		Do("wait 4");
 		Assert.NotEqual(start, P.transform.position);
 		Assert.True(mob.GetComponent<Monster>().GetHp() < mob.GetComponent<Monster>().HP);
+		Do("press Ngui btn_start");
+		WaitFor(() => M.GameMode == Manager.GAMEMODE.Clear, 45);                                 // the demo's monster holds no round back
+		NoExceptions();
 	}
 
 	[Fact]
@@ -99,6 +106,11 @@ public class PlayTests : GameTest
 		Do("press Ngui btn_lobby");
 		Do("press Ngui btn_start");
 		Assert.True(N.winStageLoad.activeSelf);                                                   // resume the left round
+		Do("press Ngui btn_StageLoad");
+		Assert.False(N.winStageLoad.activeSelf);
+		Assert.Equal(Manager.GAMEMODE.Play, M.GameMode);
+		Assert.Equal(1f, Time.timeScale);
+		Assert.Equal(csKey.GetCurrentStage(), M.currentStage);
 		NoExceptions();
 	}
 
@@ -257,7 +269,11 @@ public class PlayTests : GameTest
 		Die();
 		Assert.True(N.winRivival.activeSelf);
 		Assert.Equal(Manager.GAMEMODE.Death, M.GameMode);
-		Assert.Equal(6, csKey.GetInt("PP_GAMEMODE"));
+		Do("press Ngui win_UpgradeOpen");                                                         // upgrades from the revival window
+		Assert.False(N.winRivival.activeSelf);
+		Do("press Ngui win_UpgradeClose");
+		Assert.True(N.winRivival.activeSelf);                                                     // back to it, not to the lobby menu
+		Assert.False(N.winMenu.activeSelf);
 		Assert.Contains(S.Server.Log, l => l.Contains("select=Log_Death"));
 		Assert.Equal(" X  1", N.RevivalCashCount.text);
 		Assert.False(N.go_RevivalAdShow[0].activeSelf);                                            // the ad is never ready
@@ -291,6 +307,9 @@ public class PlayTests : GameTest
 		Assert.Equal("보석이 부족합니다. ", N.winRivival.transform.FindChild("Label_txt").GetComponent<UILabel>().text);
 		Assert.Equal(Manager.GAMEMODE.Death, M.GameMode);
 		Do("press Ngui win_DeathMenuOpen");
+		Do("press Ngui win_UpgradeOpen");
+		Assert.False(N.winDeath.activeSelf);
+		Do("press Ngui win_UpgradeClose");
 		Assert.True(N.winDeath.activeSelf);
 		Do("press Ngui btn_lobby");
 		Do("frames 2");
