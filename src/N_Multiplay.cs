@@ -304,7 +304,7 @@ public class N_Multiplay : AndroidNativeExampleBase
 			string _mobName = _data[0];
 			int _maxMobCount = int.Parse(_data[1]);
 			// 몹 id 는 메시지에 담긴 개수만큼만 있다
-			_maxMobCount = Math.Min(_maxMobCount, _data.Length - 2);
+			_maxMobCount = Math.Min(_maxMobCount, _data.Length - 3);
 			
 			UnityEngine.Object _mobPrefab = Resources.Load("PREFAB/" + _mobName);
 			if(_mobPrefab == null)
@@ -334,6 +334,7 @@ public class N_Multiplay : AndroidNativeExampleBase
 			break;
 		case "moh":
 			int _hideMobId = int.Parse(_data[0]);
+			if(!Manager.NetObject.ContainsKey(_hideMobId)) break;	// 받지 않은 몹 (보스)
 			GameObject _hideMob = Manager.Instance.GetNetObject(_hideMobId);
 			_hideMob.SetActive(false);
 			break;

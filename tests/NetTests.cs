@@ -33,6 +33,8 @@ public class NetTests : GameTest
 		Do("press N_Multiplay btn_PhpServerMaster btn_Master");
 		Do("wait 7");
 		Do("press N_Multiplay SendMessage 0 PlayerAttackEnd");
+		for (int i = 0; i < 60 && M.GameMode != Manager.GAMEMODE.Clear; i++) Do("wait 1");   // through the first boss
+		Do("tap 400 300");                                                                     // a move after it
 		List<string> sent = Relay(0, csWeb.Instance.MessageSendId);
 		Assert.Equal(csWeb.Instance.MessageSendId, sent.Count);
 		Assert.StartsWith("moc@mob_", sent[0]);
@@ -40,15 +42,18 @@ public class NetTests : GameTest
 		Assert.Contains(Enumerable.Range(1, sent.Count - 2), i => sent[i].StartsWith("pas@") && sent[i + 1].StartsWith("pas@"));   // a double throw
 		Assert.All(sent.Where(m => m.StartsWith("pas@")), m => Id(m));
 		Assert.Contains("pae@0", sent);
-		Assert.DoesNotContain("moh@0/", sent);   // no boss yet
+		Assert.Contains("moh@0/", sent);   // the boss's hide, though it was never sent as a net object
+		Assert.StartsWith("p@", sent.Last());
 
 		// The guest's device starts the stage afresh and polls the master's messages from the first.
 		Do("press Ngui btn_lobby");
 		Do("press N_Multiplay btn_PhpServerGuest btn_Guest");
-		for (int i = 0; i < 500 && csWeb.Instance.MessageGetId < sent.Count; i++) Do("frames 1");
+		for (int i = 0; i < 3000 && csWeb.Instance.MessageGetId < sent.Count; i++) Do("frames 1");
 		Assert.Equal(sent.Count, csWeb.Instance.MessageGetId);
 		Assert.StartsWith("i@", Relay(1, 1)[0]);
-		Assert.NotNull(Find<Dummy>());
+		Do("wait 3");
+		string[] to = sent.Last().Split('@')[1].Split('/');
+		Assert.True(Vector3.Distance(new Vector3(float.Parse(to[0]), 0, float.Parse(to[1])), Find<Dummy>().transform.position) < 0.5f);   // the last move reached the guest
 		Assert.DoesNotContain(S.Exceptions, e => e.Contains("MessageAction"));
 
 		var made = sent.Where(m => m.StartsWith("moc@")).SelectMany(m => m.Split('/').Skip(2).Where(n => n != "").Select(int.Parse)).ToList();
@@ -65,6 +70,8 @@ public class NetTests : GameTest
 			Assert.Equal(shown.ContainsKey(id), mob.transform.position != new Vector3(100f, 0f, 0f));
 			if (!shown.TryGetValue(id, out bool on) || !on) Assert.False(mob.activeSelf);
 		}
+		Do("press N_Multiplay MessageAction moc@mob_DevilkinW01/5/900/901/");   // fewer ids than its count
+		Assert.Equal("mob_DevilkinW01(Clone)", Manager.Instance.GetNetObject(901).name);
 		NoExceptions();
 	}
 
