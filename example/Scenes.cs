@@ -25,6 +25,7 @@ public static class Scenes
 		"Manager.cPetMenu =Ngui.winPet",
 		"Ngui.Boss_Hp [3] - +FollowText +BossHpBar", "Ngui.winMenu on +lobby", "Ngui.winMenuWindow [5] -", "Ngui.winMenuWindow[2] +Mission",
 		"Ngui.winUpgradMenu [5] - ^Ngui.winMenuWindow[0]", "Ngui.winUpgradMenu[4] +Costume", "Ngui.cSkillInfo new ^Ngui.winUpgradMenu[2]",
+		"Ngui.winUpgradMenu[3] btn_TapJoyVideo:btn_TapJoyVideo+BuyHide",   // the store's video ad button, gone once paid
 		"Ngui.ui_SkillBtn [6] +UISprite Label_LV:UILabel ^Ngui.winUpgradMenu[2]", "Ngui.winRivival - Label_txt:UILabel",
 		"Ngui.winClearWindow - ChrFBX:TimesScale btn_Open",
 		"Ngui.winNextLevelAlram - Label_newPet AlramLabel/Label_Clear0 AlramLabel/Label_Clear1 AlramLabel/Label_Clear2",
@@ -130,12 +131,14 @@ public static class Scenes
 		new GameObject("3_Editbox");
 		new GameObject("4_ObjectPool");
 
-		// The pet window's list: one unit per boss of the spawn data, holding that boss's pet.
+		// The pet window's list: one unit per entry of the save's PP_PET, the bosses' pets of the spawn data
+		// first, then blank placeholder pets.
 		PetMenu menu = made["Ngui.winPet"].GetComponent<PetMenu>();
-		int n = 0;
-		foreach (string pet in PetNames())
+		List<string> pets = PetNames();
+		for (int n = 0; n < csKey.GetString("PP_PET").Split('/').Length - 1; n++)
 		{
-			GameObject unit = Child(menu.TM_PetList.gameObject, "Pet_" + n++);
+			string pet = n < pets.Count ? pets[n] : "Pet_Blank" + n;
+			GameObject unit = Child(menu.TM_PetList.gameObject, "Pet_" + n);
 			GameObject model = Child(unit, pet);
 			model.AddComponent<Animation>();
 			Child(model, pet).AddComponent<Renderer>();
@@ -151,7 +154,7 @@ public static class Scenes
 		}
 	}
 
-	static IEnumerable<string> PetNames()
+	static List<string> PetNames()
 	{
 		XmlDocument doc = new XmlDocument();
 		doc.LoadXml(((TextAsset)Resources.Load("XML/Mob_Spawn_0", typeof(TextAsset))).text);
@@ -198,7 +201,13 @@ public static class Scenes
 			MakeItem(go, (int)global::Item.TYPE.partner);
 			((Partner)Add(go, typeof(Partner))).HP = 2;   // a prefab sets its hp; 0 would leave it unhurtable
 		};
-		p["PREFAB/Pet/"] = go => { go.tag = "PET"; Add(go, typeof(Pet)); };
+		p["PREFAB/Pet/"] = go =>
+		{
+			go.tag = "PET";
+			Pet pet = (Pet)Add(go, typeof(Pet));
+			pet.RunSpeed = 3.5f;         // the player's pace
+			pet.AttackRunSpeed = 5f;     // faster at a monster
+		};
 		p["PREFAB/Dummy_Player"] = go => { go.AddComponent<Animator>(); Add(go, typeof(Dummy), typeof(ANI)); };
 		p["PREFAB/Weapon/item_weapon"] = go => Child(go, "Point");
 		p["PREFAB/ui_damageText"] = DamageText;

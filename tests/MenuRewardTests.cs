@@ -51,13 +51,13 @@ public class MenuRewardTests : GameTest
 		PetMenu m = OpenPets();
 		csKey.SetPetMoneyTime(csWeb.Instance.ConnectTime - 3600);   // last collected an hour ago
 		Do("frames 1");
-		Assert.Equal("시간당 획득량 : 200", m.Label_PetMoney.text);
-		Assert.Equal("저장량 : 200 / 1000", m.Label_PetMoneyAmount.text);
+		Assert.Equal("시간당 획득량 : 300", m.Label_PetMoney.text);                              // with the new player's own pet
+		Assert.Equal("저장량 : 300 / 1000", m.Label_PetMoneyAmount.text);
 		Do("press PetMenu btn_GetPetMoney");
-		Assert.Equal(200, csKey.GetMoney());
-		Assert.Equal("+200", m.Label_AddMoney.text);
+		Assert.Equal(300, csKey.GetMoney());
+		Assert.Equal("+300", m.Label_AddMoney.text);
 		Do("press PetMenu btn_GetPetMoney");
-		Assert.Equal(200, csKey.GetMoney());
+		Assert.Equal(300, csKey.GetMoney());
 		OpenPets();   // the collection time comes from the server
 		Assert.InRange(csKey.GetPetMoneyTime(), csWeb.Instance.ConnectTime - 5, csWeb.Instance.ConnectTime + 5);
 
@@ -87,18 +87,18 @@ public class MenuRewardTests : GameTest
 		Do("press PetMenu btn_PetRndOk");
 		Assert.Equal(0, csKey.GetCash());
 		Assert.Equal(Manager.GAMEMODE.RndPet, Manager.Instance.GameMode);
-		int won = Enumerable.Range(0, m.TM_PetList.childCount).Single(csKey.GetPet);
+		int[] owned = Enumerable.Range(0, m.TM_PetList.childCount).Where(csKey.GetPet).ToArray();   // the won one and the new player's own
 		Do("press PetMenu btn_BoxOpen");
 		Do("wait 1.2");
 		Assert.False(m.go_Box.activeSelf);
 		Assert.False(m.winRnd.activeSelf);
 		Assert.True(m.btnBoxClose.activeSelf);
 		GameObject pet = GameObject.FindGameObjectsWithTag("PET").Single();
-		Assert.Equal(m.TM_PetList.Find("Pet_" + won).GetChild(0).name + "(Clone)", pet.name);
+		Assert.Contains(owned, i => m.TM_PetList.Find("Pet_" + i).GetChild(0).name + "(Clone)" == pet.name);
 		Assert.Equal(Pet.STATE.PetMenu, pet.GetComponent<Pet>().State);
 		Do("press PetMenu btn_RndBoxClose");
 		Assert.Equal(Manager.GAMEMODE.Lobby, Manager.Instance.GameMode);
-		Assert.StartsWith("펫 1 /", m.PetTotalCount.text);
+		Assert.StartsWith("펫 " + owned.Length + " /", m.PetTotalCount.text);
 		Assert.False(m.winBox.activeSelf);
 		Assert.Empty(GameObject.FindGameObjectsWithTag("PET"));
 		NoExceptions();

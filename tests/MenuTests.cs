@@ -277,13 +277,15 @@ public class MenuTests : GameTest
 	public void BagLockBoughtForFiveHundredGemsOpensTheThirdSlot()
 	{
 		ToLobby();
-		GameObject offer = new GameObject("offer");   // a store item that a paying player no longer sees
-		offer.AddComponent<BuyHide>();
+		Do("press Ngui win_UpgradeOpen");
+		Do("press Ngui btn_Store");
+		GameObject offer = Find<BuyHide>().gameObject;   // the store's video ad, which a paying player no longer sees
 		Assert.True(offer.activeSelf);   // a new save has not paid
 		csKey.BuyBag(2);   // paid in the store: set here by the test alone
-		offer.SetActive(false);
-		offer.SetActive(true);
+		Do("press Ngui btn_Item");
+		Do("press Ngui btn_Store");
 		Assert.False(offer.activeSelf);
+		Do("press Ngui win_UpgradeClose");
 		LockBag();
 
 		foreach (string a in new[] { "a0_0", "b0_0", "c0_0" }) csKey.AddBagItem(a);

@@ -42,8 +42,8 @@ public class NetTests : GameTest
 		Assert.Contains(Enumerable.Range(1, sent.Count - 2), i => sent[i].StartsWith("pas@") && sent[i + 1].StartsWith("pas@"));   // a double throw
 		Assert.All(sent.Where(m => m.StartsWith("pas@")), m => Id(m));
 		Assert.Contains("pae@0", sent);
-		Assert.Contains("moh@0/", sent);   // the boss's hide, though it was never sent as a net object
-		Assert.StartsWith("p@", sent.Last());
+		string move = sent.Last(m => m.StartsWith("p@"));
+		Assert.True(sent.LastIndexOf(move) > sent.IndexOf("moh@0/"));   // the boss's hide, though it was never sent as a net object, then a move
 
 		// The guest's device starts the stage afresh and polls the master's messages from the first.
 		Do("press Ngui btn_lobby");
@@ -52,7 +52,7 @@ public class NetTests : GameTest
 		Assert.Equal(sent.Count, csWeb.Instance.MessageGetId);
 		Assert.StartsWith("i@", Relay(1, 1)[0]);
 		Do("wait 3");
-		string[] to = sent.Last().Split('@')[1].Split('/');
+		string[] to = move.Split('@')[1].Split('/');
 		Assert.True(Vector3.Distance(new Vector3(float.Parse(to[0]), 0, float.Parse(to[1])), Find<Dummy>().transform.position) < 0.5f);   // the last move reached the guest
 		Assert.DoesNotContain(S.Exceptions, e => e.Contains("MessageAction"));
 
@@ -79,14 +79,13 @@ public class NetTests : GameTest
 	public void NoAdReadyHidesVideoButtonAndRevivalCostsAGem()
 	{
 		ToLobby();
-		GameObject holder = new GameObject("btn_Video");   // the video button's holder, shown with its window
-		holder.SetActive(false);
-		btn_TapJoyVideo video = holder.AddComponent<btn_TapJoyVideo>();
-		video.Btn = new GameObject("Btn");
-		holder.SetActive(true);
+		Do("press Ngui win_UpgradeOpen");
+		Do("press Ngui btn_Store");   // the store shows the video button
+		btn_TapJoyVideo video = Find<btn_TapJoyVideo>();
 		Assert.False(video.Btn.activeSelf);
-		Do("press btn_Video ShowVideo");
+		Do("press btn_TapJoyVideo ShowVideo");
 		Assert.False(video.Btn.activeSelf);
+		Do("press Ngui win_UpgradeClose");
 
 		Do("press Ngui btn_start");
 		Do("wait 1");

@@ -1,6 +1,7 @@
 // Lobby, a round, the player, monsters, pickups, death and revival (jobs 4 to 9), through typed commands.
 // A drop is placed with Instantiate as Monster.ItemDrop and BonusItem do; taps go to a ground point on screen.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using UnityEngine;
@@ -319,6 +320,23 @@ public class PlayTests : GameTest
 	}
 
 	[Fact]
+	public void NewPlayersOwnPetIsListedEquippedAndFollowsThePlayer()
+	{
+		ToLobby();
+		Do("press Ngui win_PetOpen");                                                             // the first visit shows the page from #43
+		Do("press PetMenu SelectPet 2");
+		Do("press PetMenu btn_SelectPet");
+		Assert.Equal("Pet_Blank45", csKey.GetSelectPet());
+		Do("frames 2");
+		Do("press Ngui btn_start");
+		Pet pet = M.PET;
+		Tap(P.transform.position + new Vector3(4f, 0, 2f));
+		Do("wait 3");
+		Assert.True(Vector3.Distance(pet.transform.position, P.transform.position) < 1.5f);        // it came along
+		NoExceptions();
+	}
+
+	[Fact]
 	public void SpawnedPetBouncesOnATapAndAnAngryArcherPetThrowsAtAMonster()
 	{
 		ToLobby();
@@ -336,12 +354,17 @@ public class PlayTests : GameTest
 		Assert.NotEqual(1f, pet.transform.localScale.y);                                         // bounced
 		Do("wait 1");                                                                             // the pet's attack delay
 		pet.AttackType = Pet.ATTACKTYPE.archer;                                                   // as an archer pet's prefab
-		Vector3 at = pet.transform.position + new Vector3(0.5f, 0, 0);
-		Drop("mob_Pugg01", at);
+		Drop("mob_Pugg01", pet.transform.position + new Vector3(0.5f, 0, 0));
+		List<Vector3> stood = new List<Vector3>();                                                // where monsters stood, frame by frame
 		ThrowWeapon throw_ = null;
-		for (int i = 0; i < 100 && throw_ == null; i++) { Do("frames 1"); throw_ = EngineHost.Scene.FirstOrDefault(g => g.name == "throw_pickax01(Clone)")?.GetComponent<ThrowWeapon>(); }
+		for (int i = 0; i < 100 && throw_ == null; i++)
+		{
+			stood.AddRange(Tagged("MOB").Select(g => new Vector3(g.transform.position.x, 0, g.transform.position.z)));
+			Do("frames 1");
+			throw_ = EngineHost.Scene.FirstOrDefault(g => g.name == "throw_pickax01(Clone)")?.GetComponent<ThrowWeapon>();
+		}
 		Assert.NotNull(throw_);
-		Assert.InRange(throw_.TargetPos.x, at.x - 0.2f, at.x + 0.2f);                             // at the monster
+		Assert.Contains(stood, p => Vector3.Distance(p, throw_.TargetPos) < 0.05f);               // at a monster
 		NoExceptions();
 	}
 }

@@ -80,7 +80,9 @@ public class ToolTests : GameTest, IDisposable
 		Assert.False(nav.GetWall(new Vector3(1f, 0f, 1f)));
 
 		// Straight up from 2.25,2 runs into the wall at 2..2.5, 3..3.5: the route goes around it.
-		Assert.True(nav.FindPath(new Vector2(2.25f, 4.5f), new Vector2(2.25f, 2f)));
+		Do("press Navigation FindPath 2.25 2");                                        // not vectors: told, not thrown
+		Assert.Contains("bad command: press Navigation FindPath 2.25 2", S.Log);
+		Do("press Navigation FindPath 2.25,4.5,0 2.25,2,0");
 		Vector2[] road = nav.GetRoad();
 		Assert.DoesNotContain(road, p => nav.GetWall(new Vector3(p.x, 0f, p.y)));
 		Assert.Contains(road, p => p.x != 2.25f);
