@@ -2278,20 +2278,12 @@ public class Ngui : MonoBehaviour
 				}
 				else
 				{
-					ui_ShowGameText(GAMETEXT.start);
-					ui_inGameUi(true);
-					Manager.Instance.GameMode = Manager.GAMEMODE.Play;
-					Manager.Instance.Initialize();
-					Player.Instance.b_damageScale = true;
+					ui_PlayStart();
 				}
 			}
 			else
 			{
-				ui_ShowGameText(GAMETEXT.start);
-				ui_inGameUi(true);
-				Manager.Instance.GameMode = Manager.GAMEMODE.Play;
-				Manager.Instance.Initialize();
-				Player.Instance.b_damageScale = true;
+				ui_PlayStart();
 			}
 		}
 		
