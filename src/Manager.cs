@@ -310,7 +310,6 @@ public class Manager : MonoBehaviour {
         MoneyPoolList.Create("PREFAB/item_money", 50);
 
         int gameMode = csKey.GetInt("PP_GAMEMODE");
-        FX.Instance.Initialize();   // 로비에서도 FX 사용
 
         if (csKey.GetInt("PP_NEWPET") == 1)
             Ngui.Instance.ui_NewPet.SetActive(true);
@@ -322,14 +321,17 @@ public class Manager : MonoBehaviour {
                 Ngui.Instance.win_MenuClose();
                 break;              // 이어하기
             case 4:
+                FX.Instance.Initialize();   // Initialize() 전에 돌아가는 길: 로비에서도 FX 사용
                 Ngui.Instance.ui_StageChangeBtn();
                 GameMode = GAMEMODE.Lobby;
                 return;             // 스테이지 이동
             case 5:
+                FX.Instance.Initialize();
                 Ngui.Instance.btn_start();
                 PlayerState.Instance.Initialize(PlayerNum, costmNum_);
                 return;             // 새로 시작하기
             case 6:
+                FX.Instance.Initialize();
                 Ngui.Instance.ui_StageChangeBtn();
                 GameMode = GAMEMODE.Lobby;
                 return;
