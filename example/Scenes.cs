@@ -135,7 +135,8 @@ public static class Scenes
 		// first, then blank placeholder pets.
 		PetMenu menu = made["Ngui.winPet"].GetComponent<PetMenu>();
 		List<string> pets = PetNames();
-		for (int n = 0; n < csKey.GetString("PP_PET").Split('/').Length - 1; n++)
+		int count = csKey.GetString("PP_PET").Split('/').Length - 1;
+		for (int n = 0; n < count; n++)
 		{
 			string pet = n < pets.Count ? pets[n] : "Pet_Blank" + n;
 			GameObject unit = Child(menu.TM_PetList.gameObject, "Pet_" + n);
