@@ -308,6 +308,7 @@ public class Player : MonoBehaviour
         Ngui.Instance.ui_HP(HP, currentHp);
         State = STATE.idle;
         Manager.Instance.GameMode = Manager.GAMEMODE.Play;
+        csKey.SetInt("PP_GAMEMODE", (int)Manager.GAMEMODE.Play);
         AnimationUpdate();
 
         bShield = false;

@@ -294,6 +294,13 @@ public class PlayTests : GameTest
 		Do("press Ngui btn_RevivalAdOk");
 		Assert.Equal(114, csKey.GetCash());                                                       // a watched ad costs no gems
 		Assert.Equal(Manager.GAMEMODE.Play, M.GameMode);
+		Do("wait 2");
+		Do("key escape");
+		Do("press Ngui win_MenuOpen");
+		Do("press Ngui win_UpgradeOpen");                                                         // upgrades after the revival
+		Do("press Ngui win_UpgradeClose");
+		Assert.True(N.winMenu.activeSelf);                                                        // back to the menu, not to the revival window
+		Assert.False(N.winRivival.activeSelf);
 		NoExceptions();
 	}
 
