@@ -34,7 +34,9 @@ public class NetTests : GameTest
 		Do("wait 7");
 		Do("press N_Multiplay SendMessage 0 PlayerAttackEnd");
 		for (int i = 0; i < 60 && M.GameMode != Manager.GAMEMODE.Clear; i++) Do("wait 1");   // through the first boss
-		Do("tap 400 300");                                                                     // a move after it
+		Vector3 at = new[] { new Vector3(400, 300, 0), new Vector3(250, 200, 0), new Vector3(550, 450, 0) }
+			.First(p => Physics.Raycast(M.GameCamera.camera.ScreenPointToRay(p), out RaycastHit h, Mathf.Infinity) && h.transform.tag == "GROUND");   // not on a drop
+		Do("tap " + at.x + " " + at.y);                                                        // a move after it
 		List<string> sent = Relay(0, csWeb.Instance.MessageSendId);
 		Assert.Equal(csWeb.Instance.MessageSendId, sent.Count);
 		Assert.StartsWith("moc@mob_", sent[0]);
