@@ -654,10 +654,10 @@ public class Monster : MonoBehaviour
             {
                 if (AttackArea > Vector3.Distance(tm_AttackPoint.position, go.transform.position))
                 {
-                    if (TargetMob != null && TargetMob.GetComponent<Partner>().GetHp() > 0)
+                    if (go.GetComponent<Partner>() != null)
                     {
-                        bool bLive = TargetMob.GetComponent<Partner>().Damage(Power, 0);
-                        if (!bLive)
+                        bool bLive = go.GetComponent<Partner>().Damage(Power, 0);
+                        if (!bLive && go == TargetMob)
                             TargetMob = null;
                     }
                     else

@@ -181,17 +181,27 @@ public class PlayTests : GameTest
 	}
 
 	[Fact]
-	public void MonsterChasesThePlayerAndItsBlowCostsHp()
+	public void MonsterChasesThePlayerAndItsBlowHitsTheUserInItsReach()
 	{
 		Play();
 		Tap(new Vector3(0.5f, 0, 5.5f));                                                          // to the ground's west edge
 		Do("wait 3");
 		int full = Hp;
 		GameObject mob = Drop("mob_Pugg01", P.transform.position + new Vector3(-35f, 0, 0));      // off the ground, out of the player's aim
+		mob.GetComponent<Monster>().HP = 100;                                                     // a prefab's hp, more than a blow
 		WaitFor(() => Hp < full, 60);                                                             // it comes when the wave is gone
 		Assert.True(Vector3.Distance(mob.transform.position, P.transform.position) < 1f);          // it came all the way
 		Assert.Equal(full - 1, Hp);                                                               // its power 1, at least 1
 		Assert.Contains("ui_inGame/HP_Label: " + Hp, Do("frames 1"));
+
+		Partner partner = Drop("Partner_Pugg01", P.transform.position).GetComponent<Partner>();
+		Do("wait 1.5");                                                                           // awake
+		partner.transform.position = P.transform.position + new Vector3(0.9f, 0, 0);              // past the player, out of the monster's reach
+		mob.GetComponent<Monster>().Damage(10, partner.gameObject, 0);                            // the partner's blow makes it the monster's target
+		full = Hp;
+		WaitFor(() => Hp < full || partner.GetHp() < partner.HP, 5);
+		Assert.Equal(full - 1, Hp);                                                               // its next blow hits the player in its reach
+		Assert.Equal(partner.HP, partner.GetHp());                                                // not the target beyond it
 		NoExceptions();
 	}
 
