@@ -141,12 +141,14 @@ public class FX : MonoBehaviour {
 		if(_List == LIST.None){return;}
 		if(GameObject.FindGameObjectsWithTag("FX").Length > 40){return;}
 		GameObject Go = FX_MonsterHit[List[_List]].Spawn(_pos);
+		if(Go == null){return;}
 		Go.GetComponent<ParticleSystem>().Play();
 	}
 	public void Play(Vector3 _pos,LIST _List,Transform _parent){//make
 		if(_List == LIST.None){return;}
 		if(GameObject.FindGameObjectsWithTag("FX").Length > 40){return;}
 		GameObject Go = FX_MonsterHit[List[_List]].Spawn(_pos);
+		if(Go == null){return;}
 		Go.GetComponent<ParticleSystem>().Play();
 		FollowObject Fo = Go.GetComponent<FollowObject>();
 		if(Fo != null){Fo.TM_FollowTarget = _parent;}else{Go.transform.parent = _parent;}

@@ -51,15 +51,13 @@ public class ObjectPool : MonoBehaviour
 		public GameObject Spawn (Vector3 _pos)
 		{
 				GameObject ob = null;
-				if (MobList [num] == null) {
+				if (MobList.Count == 0 || MobList [num] == null) {
 						num++;
 						loop++;
 						if (num >= MobList.Count)
 								num = 0;
 						if (loop >= MobList.Count) {
 								loop = 0;
-								ob.transform.position = _pos;
-								ob.SetActive (true);
 								NGUIDebug.Log ("Obj_Null");
 								return ob;
 						}

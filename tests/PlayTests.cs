@@ -315,6 +315,24 @@ public class PlayTests : GameTest
 	}
 
 	[Fact]
+	public void AHitShowingTheEffectOfAnUnequippedSkillStillKills()
+	{
+		Play();
+		csKey.SetString("PP_SKILLINFO", "5/1/1/0/0/-1/-1/-1/0/-1/");                              // the dodge swapped for teleport
+		Die();
+		Do("press Ngui btn_RevivalOk btn_RevivalOk");                                             // the dodge's hit effects destroyed, none made again
+		for (int i = 0; i < 2; i++)
+		{
+			Monster mob = Drop("mob_Pugg01", P.transform.position + new Vector3(-35f, 0, 0)).GetComponent<Monster>();
+			Do("frames 1");
+			mob.Damage(10, P.gameObject, 1);                                                      // a knight's area hit shows the dodge's effect
+			Assert.Equal("Untagged", mob.tag);                                                    // dead
+			Do("press Ngui btn_lobby");                                                           // a scene that never made them
+		}
+		NoExceptions();
+	}
+
+	[Fact]
 	public void RevivalWithoutEnoughGemsIsRefusedAndTheDeathMenuLeadsToTheLobby()
 	{
 		Play();
