@@ -833,7 +833,7 @@ public class Monster : MonoBehaviour
 
         if (TargetMob == null)
         {
-            if (_target != Player.Instance.gameObject)
+            if (_target != null && _target.GetComponent<Partner>() != null)
                 TargetMob = _target;
         }
 
