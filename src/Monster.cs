@@ -127,6 +127,7 @@ public class Monster : MonoBehaviour
     public void Reset()
     {
         bFlyMonster = false;
+        fFlyMonsterTime = Random.Range(-0.3f, 0.3f);
         bSlow = false;
         bItemDrop = false;
 
