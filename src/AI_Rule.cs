@@ -115,7 +115,7 @@ public class AI_Rule : MonoBehaviour {
        
         foreach (GameObject tag in GameObject.FindGameObjectsWithTag("MOB"))
         {
-           
+            bFindGround = false;
             float x = tag.transform.position.x;
             float y = tag.transform.position.z;
 
@@ -129,9 +129,9 @@ public class AI_Rule : MonoBehaviour {
             if (bFind && bFindGround )
             {
                 // Every live monster accepted after this replaces TargetMob, so the last one in
-                // scan order is kept. A monster with hp 0 or below ends the scan early.
+                // scan order is kept. A monster with hp 0 or below is passed over.
                 if (tag.GetComponent<Monster>().GetHp() <= 0)
-                    break;
+                    continue;
                 TargetMob = tag;
             }
         }
