@@ -78,6 +78,7 @@ public class ANI : MonoBehaviour {
             {
                 animator.SetBool("A_Attack", false);
                 attackValueT = 0;
+                bArcherAttack = false;
             }
         }
         else if (bKnightAttack)
