@@ -25,6 +25,7 @@ public class Debuff : MonoBehaviour {
 					}else{
 						Destroy(gameObject);
 						go.GetComponent<Debuff>().fx_obj.transform.localScale = go.GetComponent<Debuff>().fx_obj.transform.localScale + new Vector3(0.2f,0.2f,0.2f);
+						return;
 					}
 				}
 			}
