@@ -1,6 +1,6 @@
 /*
  * Pins the object to its parent each frame by zeroing its local position, then in LateUpdate
- * restores the world x recorded in Start when x is set.
+ * restores the world x or y recorded in Start when x or y is set.
  */
 using UnityEngine;
 
@@ -33,9 +33,9 @@ public class csPostionFreeze : MonoBehaviour {
         }
         if (y)
         {
-            if (this.transform.position.x != pos_.y)
+            if (this.transform.position.y != pos_.y)
             {
-                pos.y = 0;
+                pos.y = pos_.y;
             }
         }
 
