@@ -417,7 +417,7 @@ public class Item : MonoBehaviour
 						
 						Manager.Instance.StageMoney += _p;
 
-						for(int i=0; i<_p; i++)
+						for(int i=1; i<_a; i++)
 							Manager.Instance.AddKey_StageMission("Money");
 					}
 					else 
