@@ -833,6 +833,7 @@ public class Player : MonoBehaviour
             go_Cart = _cart;
             _cart.tag = "Untagged";
             ItemMode_CartTime = 15;
+            ItemMode_CartAlarm = false;
             ItemMode_CartChangeTime = 0;
         }
     }
