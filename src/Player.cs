@@ -937,7 +937,7 @@ public class Player : MonoBehaviour
         }
         if (!debuff && ItemMode != ITEMMODE.cart && PlayerMoveSpeed == 1)
         {
-            PlayerMoveSpeed = 3;
+            PlayerMoveSpeed = 3.5f;
         }
     }
 
