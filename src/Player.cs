@@ -766,7 +766,7 @@ public class Player : MonoBehaviour
 
         if (TargetMob != null)
         {
-            
+            TargetMob_two = null;
             if(nearestList.Count > 1 && PlayerState.Instance.GetPlayerValue(PlayerState.STATTYPE.doble) > 0)
             {
                 nearestList.Remove(TargetMob);
@@ -1495,7 +1495,7 @@ public class Player : MonoBehaviour
             ttw_.Power = (int)(power_ * 0.1f) * PlayerState.Instance.GetPlayerValue(PlayerState.STATTYPE.doble);
             ttw_.AttackArea = attackArea_;
             ttw_.Weapon.renderer.material = (Material)Resources.Load("FBX/item/Materials/Costume_" + Costume_Num + "_" + Costume_Color_W);
-            fxNum_ = 6;
+            ttw_.FxNum = 6;
 
             if (Manager.Instance.MultyMode != Manager.MULTI.None)
             {
