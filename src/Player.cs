@@ -1304,7 +1304,7 @@ public class Player : MonoBehaviour
     private IEnumerator IE_Damage(int n, float deley)
     {
         yield return new WaitForSeconds(deley);
-        if (!bShield)
+        if (!bShield && State != STATE.death)
         {
             currentHp -= n;
             if (Manager.Instance.GameMode == Manager.GAMEMODE.TutorialPlay && currentHp < 10) currentHp = 10;
