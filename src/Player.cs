@@ -293,7 +293,7 @@ public class Player : MonoBehaviour
                 Ngui.Instance.ui_HP(HP, currentHp);
             }            
         }
-        else { currentSp = 100; }
+        else { currentSp = SP; }
     }
 
     public void OnRevival()
