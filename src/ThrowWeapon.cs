@@ -227,9 +227,9 @@ public class ThrowWeapon : MonoBehaviour
             transform.GetComponent<BoxCollider>().enabled = false;
             bBoom = true;
         }
-        // This plays on every call that gets past the bBoom check, including mob-mode calls with
-        // no monster within AttackArea.
-        if (DeathSpawnFX != FX.LIST.None)
+        // This plays once, when the projectile is spent; a mob-mode call with no monster within
+        // AttackArea plays nothing.
+        if (Ck && DeathSpawnFX != FX.LIST.None)
         {
             FX.Instance.Play(transform.position, DeathSpawnFX);
         }
