@@ -86,11 +86,13 @@ public class ThrowWeapon : MonoBehaviour
         if (TargetType == TARGETTYPE.mob)
         {
             // Straight flight re-aims at TargetPos every frame at ThrowSpeed units per second. In
-            // mob mode it explodes only through OnTriggerStay.
+            // mob mode it explodes only through OnTriggerStay; within a step of TargetPos it is gone.
             if (bGo)
             {
                 Vector3 GoVec = Vector3.Normalize(TargetPos - transform.position) * ThrowSpeed;
                 transform.position += (GoVec * Time.deltaTime);
+                if (Vector3.Distance(TargetPos, transform.position) < ThrowSpeed * Time.deltaTime)
+                    Destroy(gameObject);
             }
             else if (bFollow) 
             {
