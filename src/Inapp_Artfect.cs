@@ -61,7 +61,7 @@ public class Inapp_Artfect : MonoBehaviour
 				break;
 				
 			case 2:
-				atfUnit.transform.FindChild("Label").GetComponent<UILabel>().text = "[FFE400]중급";
+				atfUnit.transform.FindChild("Label").GetComponent<UILabel>().text = "[FFE400]상급";
 				break;
 			}
 
@@ -89,7 +89,7 @@ public class Inapp_Artfect : MonoBehaviour
 			csKey.SetInappAtfChose(false);
 			gameObject.SetActive(false);
 			Ngui.Instance.ui_NewItemShow();
-			go_winChoose.SetActive(true);
+			go_winChoose.SetActive(false);
 		}
 		else
 		{

@@ -326,6 +326,7 @@ public class MenuTests : GameTest
 		Do("press c2_9 OnClick");   // the unit's button
 		Assert.Equal("공격력 + 90", chooser.Label_info.text);
 		for (int i = 0; i < 24; i++) csKey.AddBagItem("a0_0");
+		Do("press Inapp_Artfect win_ChooseOpen");
 		Do("press Inapp_Artfect btn_ChooseOk");   // full bag: refused
 		Assert.True(csKey.GetInappAtfChose());
 		csKey.DelBagItem(5);
@@ -333,6 +334,7 @@ public class MenuTests : GameTest
 		Assert.Equal("c2_9", csKey.GetBagItem(5));
 		Assert.False(csKey.GetInappAtfChose());
 		Assert.False(N.winInappAtfChose.activeSelf);
+		Assert.False(chooser.go_winChoose.activeSelf);
 		NoExceptions();
 	}
 }
