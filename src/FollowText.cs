@@ -32,7 +32,7 @@ public class FollowText : MonoBehaviour {
 	
 	void Start () {
 		
-		gameCamera = (gameCamera == null) ? NGUITools.FindCameraForLayer(Tm_Target.gameObject.layer) : gameCamera;
+		gameCamera = (gameCamera == null && Tm_Target != null) ? NGUITools.FindCameraForLayer(Tm_Target.gameObject.layer) : gameCamera;
 		uiCamera = (uiCamera == null) ? NGUITools.FindCameraForLayer(gameObject.layer) : uiCamera;
 		
 		TargetPosUpdate();

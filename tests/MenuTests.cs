@@ -337,4 +337,19 @@ public class MenuTests : GameTest
 		Assert.False(chooser.go_winChoose.activeSelf);
 		NoExceptions();
 	}
+
+	[Fact]
+	public void FollowTextAtAFixedPointStartsWithoutTargetOrCamera()
+	{
+		ToLobby();
+		GameObject text = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("PREFAB/ui_damageText"), Vector3.zero, Quaternion.identity);
+		FollowText f = text.GetComponent<FollowText>();
+		f.Pos_Target = Player.Instance.transform.position;   // a fixed point, no camera yet
+		Do("frames 1");
+		Assert.Equal(1000f, text.transform.localPosition.y);   // kept off screen until it has one
+		f.gameCamera = M.GameCamera.camera;
+		Do("frames 1");
+		Assert.NotEqual(1000f, text.transform.localPosition.y);
+		NoExceptions();
+	}
 }
