@@ -103,6 +103,7 @@ public class ToolTests : GameTest, IDisposable
 		Do("press Ngui KingSpeechNext");
 		Assert.False(ngui.ui_KingSpeech.activeSelf);
 		Assert.True(ngui.winMenu.activeSelf);
+		Assert.Contains("KingSpeech_Label: 용사여", Do("press Ngui KingSpeechLoad 0"));   // a second speech starts at its first line
 		NoExceptions();
 	}
 
@@ -115,6 +116,7 @@ public class ToolTests : GameTest, IDisposable
 		Assert.Matches("Goblin .* 300 ", screen);
 		Do("press Ngui KingSpeechNext");
 		Assert.False(Find<Ngui>().ui_KingSpeech.activeSelf);
+		Assert.Matches("Goblin .* 300 ", Do("press Ngui pillageMessage Goblin 300"));   // a second theft is told too
 	}
 
 	[Fact]
