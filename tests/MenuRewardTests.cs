@@ -24,6 +24,12 @@ public class MenuRewardTests : GameTest
 		csKey.SetPet(2);
 		PetMenu m = OpenPets();
 		Transform list = m.TM_PetList;
+		PetMenuUnit unit = list.Find("Pet_2").GetComponent<PetMenuUnit>();
+		Vector3 at = unit.transform.position;
+		unit.OnUserRnd();   // the run-in: moves, then stops by itself
+		Do("wait 4");
+		Assert.False(unit.UserRnd);
+		Assert.NotEqual(at, unit.transform.position);
 		Assert.Equal(0f, list.Find("Pet_5").localPosition.y);
 		Assert.Equal(-10f, list.Find("Pet_6").localPosition.y);
 		Do("press PetMenu ShowPetNext");
