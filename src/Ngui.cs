@@ -1723,7 +1723,7 @@ public class Ngui : MonoBehaviour
 		
 		
 		
-		switch(_hight - _currentGroup * 3)
+		switch(_hight - csKey.GetCurrentLevelGroup() * 3)
 		{
 			case 0:
 				ui_btnStart.transform.FindChild("1").GetComponent<UISprite>().fillAmount = 0; 
@@ -2484,6 +2484,10 @@ public class Ngui : MonoBehaviour
 	}
 	public void btn_upgread_item_bag_upgread()
 	{
+		if(csKey.GetBagItem(BagItemSelectionNum) == "0")
+		{
+			return;
+		}
 		int m = csKey.GetMoney();
 		int lv = int.Parse(csKey.GetBagItem(BagItemSelectionNum).Split('_')[1]) + 1;
 		int price = Xml_ArtifactUpgread_Money(csKey.GetBagItem(BagItemSelectionNum).Split('_')[0].ToString(),lv);
@@ -2605,6 +2609,10 @@ public class Ngui : MonoBehaviour
 	
 	public void win_questionUpgread_open()
 	{
+		if(csKey.GetBagItem(BagItemSelectionNum) == "0")
+		{
+			return;
+		}
 		win_error_questClose();
 		winBag[2].SetActive(true);
 		
