@@ -64,7 +64,7 @@ public class MissionBar : MonoBehaviour {
                 }
             }
 
-            if (percent != 1f)
+            if (value < MissionValue[Level])
             {
                 ui_Btn.GetComponent<UIButton>().normalSprite = "btn_mission_default";
                 ui_Btn.GetComponent<UISprite>().color = new Color(1f, 1f, 1f, 0.6f);

@@ -130,7 +130,7 @@ public class PetMenu : MonoBehaviour
 		showNum += 6;
 		if(showNum >= TM_PetList.childCount)
 		{
-			showNum = TM_PetList.childCount - 1;
+			showNum -= 6;
 		}
 		
 		ShowPet();

@@ -39,12 +39,13 @@ public class StageReward : MonoBehaviour {
 		// Reward i unlocks once n reaches 2i + 1, e.g. a high level of 9 gives n = 3, enough for
 		// rewards 0 and 1.
 		int n = csKey.GetHightLevel () / 3;	
-		int LevelGroup = csKey.GetCurrentLevelGroup () / 5;
+		int LevelGroup = System.Math.Min (csKey.GetCurrentLevelGroup () / 5, 3);
+		viewNum = LevelGroup;
 		
 		for(int i = 0; i<imgList.Length; i++)
 		{
 			// Five units per 190-wide page: with LevelGroup 0, i = 0 sits at -380 and i = 2 at 0,
-			// and each later group shifts everything left by 950.
+			// and each later group, up to the last page, shifts everything left by 950.
 			int tmp = (i - (LevelGroup * 5)) * 190;
 			
 			GameObject go = Instantiate (Resources.Load("PREFAB/ngui_StageRewardUnit"),Vector3.zero,Quaternion.identity) as GameObject;
