@@ -84,6 +84,10 @@ public class Inapp_Artfect : MonoBehaviour
 
 	public void btn_ChooseOk()
 	{
+		if(SelectAtfName == string.Empty)
+		{
+			return;
+		}
 		if(csKey.AddBagItem(SelectAtfName, true)) 
 		{
 			csKey.SetInappAtfChose(false);

@@ -323,6 +323,9 @@ public class MenuTests : GameTest
 		Assert.True(N.go_btnPresent.activeSelf);
 		Do("press Ngui win_InappAtfChose");
 		Inapp_Artfect chooser = Find<Inapp_Artfect>();
+		Do("press Inapp_Artfect btn_ChooseOk");   // nothing chosen yet: the paid choice stays
+		Assert.True(csKey.GetInappAtfChose());
+		Assert.Equal("0", csKey.GetBagItem(0));
 		Do("press c2_9 OnClick");   // the unit's button
 		Assert.Equal("공격력 + 90", chooser.Label_info.text);
 		for (int i = 0; i < 24; i++) csKey.AddBagItem("a0_0");
