@@ -314,7 +314,7 @@ public partial class csKey {
 		}
 		for(int i=0;i<_data.Length-1;i++){
 			if(i==n){
-				continue;
+				_data[i] = "0";	// 자리는 남긴다: 뒤 카드와 슬롯의 번호가 그대로
 			}
 			_str += _data[i] + "/";			
 		}
@@ -325,13 +325,13 @@ public partial class csKey {
 		string _str_ = string.Empty;
 		int _n = -1;
 		for(int i=0;i<6;i++){
-			if(_data_[7+i] == "c"+n){
+			if(_data_[38+i] == "c"+n){
 				_n = i;
 			}
 		}
 		if(_n != -1){ 
 			for(int i=0;i<_data_.Length-1;i++){
-				if(i==7+_n){
+				if(i==38+_n){
 					_str_ += "0/";
 				}else{
 					_str_ += _data_[i] + "/";			
@@ -404,9 +404,9 @@ public partial class csKey {
 		
 		string[] _data = GetString("PP_PLAYERINFO").Split (new char[]{'/'});
 		string _str = string.Empty;
-		string _item = _data[7+n];
+		string _item = _data[38+n];
 		for(int i=0;i<_data.Length-1;i++){
-			if(i==7+n){
+			if(i==38+n){
 				_str += "0/";
 			}else{
 				_str += _data[i] + "/";			
@@ -420,10 +420,10 @@ public partial class csKey {
 		string _str = string.Empty;
 		int a = -1;
 		for(int i=0;i<6;i++){
-			if(_data[7+i] == "c"+n){
+			if(_data[38+i] == "c"+n){
 				return false;
 			}
-			if(_data[7+i] == "0" && a == -1){
+			if(_data[38+i] == "0" && a == -1){
 				a = i;
 			}
 		}	
@@ -431,7 +431,7 @@ public partial class csKey {
 			return false;
 		}
 		for(int i=0;i<_data.Length-1;i++){
-			if(i==7+a){
+			if(i==38+a){
 				_str += ("c"+n).ToString() + "/";			
 			}else{
 				_str += _data[i] + "/";			
@@ -443,20 +443,20 @@ public partial class csKey {
 	
 	public static string GetSlotCard(int i){
 		string[] _data = GetString("PP_PLAYERINFO").Split (new char[]{'/'});
-		if(_data[7+i].Length == 1){
+		if(_data[38+i].Length == 1){
 			return "0";
 		}
-		string _item = GetCard(int.Parse(_data[7+i][1].ToString()));
+		string _item = GetCard(int.Parse(_data[38+i].Substring(1)));
 		
 		return _item;
 	}
 	
 	public static int GetSlotCard_ListNum(int i){
 		string[] _data = GetString("PP_PLAYERINFO").Split (new char[]{'/'});
-		if(_data[7+i].Length == 1){
+		if(_data[38+i].Length == 1){
 			return -1;
 		}
-		return int.Parse(_data[7+i][1].ToString());
+		return int.Parse(_data[38+i].Substring(1));
 	}
 	
 	

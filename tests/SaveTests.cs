@@ -54,6 +54,27 @@ public class SaveTests : GameTest
 		Assert.Equal(0, csKey.GetMoney());
 	}
 
+	// Issue 25: card slots lie apart from the levels and crowns; a deleted card leaves its place.
+	[Fact]
+	public void CardsKeepTheirPlacesInTheListAndTheSlots()
+	{
+		ToLobby();
+		for (int i = 0; i < 12; i++) csKey.AddCard("pu0_" + i);
+		Assert.True(csKey.PutSlotCard(11));
+		Assert.Equal(0, csKey.GetArmorNum());
+		Assert.Equal(0, csKey.GetCrownCount("gold"));
+		Assert.Equal("pu0_11", csKey.GetSlotCard(0));
+		csKey.DelCard(3);
+		Assert.Equal("0", csKey.GetCard(3));
+		Assert.Equal("pu0_11", csKey.GetSlotCard(0));
+		csKey.AddCard("pu0_5");   // into the freed place 3, below its twin at 5
+		Assert.Equal(3, csKey.GetCardUpgread(5));
+		csKey.CardUpgread(5, 3);
+		Assert.Equal("pu0_6", csKey.GetCard(5));
+		Assert.Equal("0", csKey.GetCard(3));
+		NoExceptions();
+	}
+
 	// A pickup made beside the player, then walked over with a tap past it.
 	GameObject PickUp(string prefab, Item.TYPE type, float dx)
 	{
