@@ -85,6 +85,13 @@ public class Navigation : MonoBehaviour {
 		}
 	}
 	
+	void Awake()
+	{
+		// Sized again from width and hight as the inspector set them, which happens after the
+		// constructor.
+		Map = new int[width, hight];
+	}
+	
 	//좌표입력했을때 해당 위치에 벽이있는지 확인
 	public bool GetWall(Vector3 _pos)
 	{
@@ -186,13 +193,14 @@ public class Navigation : MonoBehaviour {
 				NODE tmpnode = new NODE();
 				tmpnode.pos = tmppos;
 				
-				// Neighbours inherit the parent's path plus the parent's own position.
+				// Neighbours inherit the parent's path plus the parent's own position; the start
+				// node's neighbours get the start alone.
 				if(n != -1)
 				{
 					for(int j = 0; j<NodeList[n].depth.Count; j++)
 						tmpnode.depth.Add(NodeList[n].depth[j]);
-					tmpnode.depth.Add(_pos);
 				}
+				tmpnode.depth.Add(_pos);
 				
 				// 벽체크먼저
 				bool wall = false;
@@ -293,8 +301,8 @@ public class Navigation : MonoBehaviour {
 		
 		int number = DistCheck(_target,_pos);
 		
-		// 길을 찾았을때!!!
-		if(NodeList[number].pos == _target)
+		// 길을 찾았을때!!! (바로 옆, 또는 이미 목표 위치)
+		if(NodeList[number].pos == _target || _pos == _target)
 		{
 			NaviRoad = new Vector2 [1];
 			NaviRoad[0] = _pos;
@@ -389,8 +397,8 @@ public class Navigation : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Marks the 2 by 2 block whose lower-left cell is the stored x_y, on top of the current grid
-	/// without clearing it.
+	/// Marks the 2 by 2 block whose upper-right cell is the stored x_y, the block CollBoxCheck marks
+	/// for a box there, on top of the current grid without clearing it.
 	/// </summary>
 	public void NaviMapLoad(int stage,int level)
 	{
@@ -405,18 +413,18 @@ public class Navigation : MonoBehaviour {
 		{
 			string[] tmp = path[i].InnerText.Split('_');
 			
-			Map[int.Parse(tmp[0]),int.Parse(tmp[1])] = 1; Map[int.Parse(tmp[0])+1,int.Parse(tmp[1])] = 1;
-			Map[int.Parse(tmp[0]),int.Parse(tmp[1])+1] = 1; Map[int.Parse(tmp[0])+1,int.Parse(tmp[1])+1] = 1;
+			Map[int.Parse(tmp[0])-1,int.Parse(tmp[1])-1] = 1; Map[int.Parse(tmp[0]),int.Parse(tmp[1])-1] = 1;
+			Map[int.Parse(tmp[0])-1,int.Parse(tmp[1])] = 1; Map[int.Parse(tmp[0]),int.Parse(tmp[1])] = 1;
 		}
 	}
 	
 	/// <summary>
-	/// Builds a Stage{stage}-{level} element from the XML/Map resource with one WALL "x_y" per
-	/// NAVIBOX object, e.g. a box at x 2.0, z 3.0 gives "8_12".
+	/// Builds a Stage{stage}-{level} element in the XML/Map_Navi resource, in place of an earlier one,
+	/// with one WALL "x_y" per NAVIBOX object, e.g. a box at x 2.0, z 3.0 gives "8_12".
 	/// </summary>
 	public void NaviMapSave(int stage,int level)
 	{
-		TextAsset textAsset = (TextAsset)Resources.Load("XML/Map", typeof(TextAsset));
+		TextAsset textAsset = (TextAsset)Resources.Load("XML/Map_Navi", typeof(TextAsset));
 		XmlDocument doc = new XmlDocument();
 		doc.XmlResolver = null;
 		
@@ -425,6 +433,9 @@ public class Navigation : MonoBehaviour {
 		if(doc!=null)
 		{
 			GameObject Obj = GameObject.Find("2_Map");
+			
+			XmlNode old = doc.SelectSingleNode("//Stage"+stage+"-"+level);	// 다른 스테이지는 남기고 이 스테이지만 새로
+			if(old != null) old.ParentNode.RemoveChild(old);
 			
 			XmlElement Ele = doc.CreateElement("Stage"+stage+"-"+level);
 			
@@ -451,14 +462,7 @@ public class Navigation : MonoBehaviour {
 		doc.Save(Application.persistentDataPath.ToString() +  "/Map_Navi.xml");
 		doc.Save(Application.dataPath + "/Resources/XML/Map_Navi.xml");
 		
-		WWW file_ = new WWW("file:///" + Application.persistentDataPath.ToString() + "/Map_Navi.xml"); //读取本地文档
-
-		
-		WWWForm wwwData=new WWWForm();
-		wwwData.AddBinaryData("file", file_.bytes,"Map_Navi");
-		
-		// 업로드
-		WWW uploadURL = new WWW ("http://mapserver.example/noble/data/upload.php", wwwData);
+		StartCoroutine(IE_WebMapSave());	// 파일 읽기를 기다린 뒤 업로드
 	}
 	
 	/// <summary>

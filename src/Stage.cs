@@ -4,6 +4,7 @@
  * with their position, writes the file and uploads it.
  */
 using UnityEngine;
+using System.Collections;
 using System.Xml;
 
 public class Stage : MonoBehaviour {
@@ -39,14 +40,14 @@ public class Stage : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Starts from the XML/Map resource and appends one Stage{stage}-{level} element to its root,
-	/// but only if there is at least one ROAD object or other 2_Map child.
+	/// Starts from the XML/MapData resource, drops an earlier Stage{stage}-{level} element and appends
+	/// a new one to its root, but only if there is at least one ROAD object or other 2_Map child.
 	/// </summary>
 	public void MapSave(int stage,int level)
 	{
 		GameObject Obj = GameObject.Find("2_Map");
 		
-		TextAsset textAsset = (TextAsset)Resources.Load("XML/Map", typeof(TextAsset));
+		TextAsset textAsset = (TextAsset)Resources.Load("XML/MapData", typeof(TextAsset));
 		XmlDocument doc = new XmlDocument();
 		doc.XmlResolver = null;
 		
@@ -54,6 +55,9 @@ public class Stage : MonoBehaviour {
 		
 		if(doc!=null)
 		{
+			XmlNode old = doc.SelectSingleNode("//Stage"+stage+"-"+level);	// 다른 스테이지는 남기고 이 스테이지만 새로
+			if(old != null) old.ParentNode.RemoveChild(old);
+			
 			XmlElement Ele = doc.CreateElement("Stage"+stage+"-"+level);
 			
 			GameObject[] uselessObj = GameObject.FindGameObjectsWithTag("ROAD");
@@ -91,7 +95,15 @@ public class Stage : MonoBehaviour {
 		doc.Save(Application.dataPath + "/Resources/XML/MapData.xml");
 		
 		WWW file_ = new WWW("file:///" + Application.persistentDataPath.ToString() + "/MapData.xml"); //读取本地文档
-
+		StartCoroutine(IE_WebMapSave(file_));
+	}
+	
+	/// <summary>
+	/// Waits for the local file read, then posts its bytes.
+	/// </summary>
+	private IEnumerator IE_WebMapSave(WWW file_)
+	{
+		yield return file_;
 		
 		WWWForm wwwData=new WWWForm();
 		wwwData.AddBinaryData("file", file_.bytes,"MapData");

@@ -44,6 +44,7 @@ public class ToolTests : GameTest, IDisposable
 		string saved = Xml("MapData");
 		Assert.Contains("<Stage3-1>", saved);
 		Assert.Contains("<ROAD>map_road01</ROAD>", saved);
+		Assert.Contains("<Stage0-0>", saved);   // other stages stay
 		Assert.Equal(32, Regex.Matches(saved, "<STARTOBJ>map_block0").Count);
 		Assert.Equal(saved, Uploaded("MapData"));
 		UnityEngine.Object.Destroy(GameObject.Find("map_road01"));
@@ -66,8 +67,10 @@ public class ToolTests : GameTest, IDisposable
 		Do("press Navigation Edit 0 0");   // the shipped box at cell 8_12, and one placed at 5,6
 		UnityEngine.Object.Instantiate(Resources.Load("PREFAB/ui_NaviBox"), new Vector3(5f, 0.5f, 6f), Quaternion.identity);
 		Do("press Navigation NaviMapSave 4 2");
+		Do("press Navigation NaviMapSave 4 2");   // again: in place of the first
 		string saved = Xml("Map_Navi");
-		Assert.Contains("<Stage4-2>", saved);
+		Assert.Single(Regex.Matches(saved, "<Stage4-2>"));
+		Assert.Contains("<Stage0-0>", saved);
 		Assert.Contains("<WALL>8_12</WALL>", saved);
 		Assert.Contains("<WALL>20_24</WALL>", saved);
 		Assert.Equal(saved, Uploaded("Map_Navi"));
@@ -75,18 +78,30 @@ public class ToolTests : GameTest, IDisposable
 		Navigation nav = Find<Navigation>();
 		Assert.False(nav.GetWall(new Vector3(2f, 0f, 3f)));
 		Do("press Navigation NaviMapLoad 4 2");
-		Assert.True(nav.GetWall(new Vector3(2.3f, 0f, 3.3f)));
+		Assert.True(nav.GetWall(new Vector3(1.8f, 0f, 2.8f)));   // the block CollBoxCheck marks around the box at 2,3
+		Assert.False(nav.GetWall(new Vector3(2.3f, 0f, 3.3f)));
 		Assert.True(nav.GetWall(new Vector3(5f, 0f, 6f)));
 		Assert.False(nav.GetWall(new Vector3(1f, 0f, 1f)));
 
-		// Straight up from 2.25,2 runs into the wall at 2..2.5, 3..3.5: the route goes around it.
+		// Straight up from 2,2 runs into the wall at 1.75..2.25, 2.75..3.25: the route goes around it.
 		Do("press Navigation FindPath 2.25 2");                                        // not vectors: told, not thrown
 		Assert.Contains("bad command: press Navigation FindPath 2.25 2", S.Log);
-		Do("press Navigation FindPath 2.25,4.5,0 2.25,2,0");
+		Do("press Navigation FindPath 2,4.5,0 2,2,0");
 		Vector2[] road = nav.GetRoad();
 		Assert.DoesNotContain(road, p => nav.GetWall(new Vector3(p.x, 0f, p.y)));
-		Assert.Contains(road, p => p.x != 2.25f);
+		Assert.Contains(road, p => p.x != 2f);
 		Assert.Equal(road.Length, GameObject.FindGameObjectsWithTag("NAVIFINDBOX").Length);
+		Do("press Navigation FindPath 2,2,0 2,2,0");   // already there
+		Assert.Equal(new[] { new Vector2(2f, 2f) }, nav.GetRoad());
+
+		GameObject go = new GameObject("wide");
+		go.SetActive(false);
+		Navigation wide = go.AddComponent<Navigation>();
+		wide.hight = 160;   // as the inspector sets it, before Awake
+		go.SetActive(true);
+		wide.CollBoxCheck();
+		Assert.True(wide.GetWall(new Vector3(5f, 0f, 6f)));
+		Assert.False(wide.GetWall(new Vector3(1f, 0f, 39f)));
 		NoExceptions();
 	}
 
