@@ -59,6 +59,12 @@ public class N_Multiplay : AndroidNativeExampleBase
 		GooglePlayRTM.ActionDataRecieved += OnGCDataReceived;
 	}
 	
+	void OnDestroy () {
+		GooglePlayRTM.ActionInvitationReceived -= OnInvite;
+		GooglePlayRTM.ActionRoomCreated -= OnRoomCreated;
+		GooglePlayRTM.ActionDataRecieved -= OnGCDataReceived;
+	}
+	
 	
 	
 	public void ShowWatingRoom() {
@@ -175,7 +181,7 @@ public class N_Multiplay : AndroidNativeExampleBase
 		
 		UTF8Encoding encoding = new UTF8Encoding();
 		byte[] buffer = encoding.GetBytes(_send + _data);
-		SA_Singleton<GooglePlayRTM>.instance.SendDataToAll (buffer, GP_RTM_PackageType.UNRELIABLE);
+		SA_Singleton<GooglePlayRTM>.instance.SendDataToAll (buffer, _package == PACKAGE.Init ? GP_RTM_PackageType.RELIABLE : GP_RTM_PackageType.UNRELIABLE);	// init 이 없으면 상대는 Dummy 를 만들지 못한다
 		csWeb.Instance.SendMessage (_send + _data);
 	}
 	
@@ -242,6 +248,7 @@ public class N_Multiplay : AndroidNativeExampleBase
 	public void MessageAction(string _str)
 	{
 		string[] _tempStr = _str.Split('@');
+		if(_tempStr.Length < 2) return;	// 태그 없는 패킷 (SendHello)
 		
 		float _x = 0, _y = 0;
 		string[] _data = _tempStr[1].Split('/');
@@ -255,7 +262,7 @@ public class N_Multiplay : AndroidNativeExampleBase
 			Ngui.Instance.ui_inGameUi(true);
 			Manager.Instance.Initialize();
 			Manager.Instance.GameMode = Manager.GAMEMODE.Play;
-			bPlayerInit = true;
+			if(!bPlayerInit) ServerPlayerInit();	// 상대 init 이 먼저 오면 내 init 도 보낸다
 			break;
 		case "m":
 			break;

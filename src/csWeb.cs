@@ -358,6 +358,13 @@ public class csWeb : MonoBehaviour
         MessageSendId++;
 
         yield return www;
+        // 실패하면 같은 번호로 다시 보낸다: 번호가 비면 상대는 그 번호만 기다린다
+        while (www.error != null)
+        {
+            yield return new WaitForSeconds(1f);
+            www = new WWW(user_ServerPhp, wForm);
+            yield return www;
+        }
 
         if (www.error == null)
         {

@@ -77,6 +77,26 @@ public class NetTests : GameTest
 		NoExceptions();
 	}
 
+	// Issue 25: a send that fails goes again under its number; a peer's init that comes first is answered
+	// with this side's own (sender 1 here, as no master); an attack end reaches the dummy.
+	[Fact]
+	public void FailedSendKeepsItsNumberAndPeerInitIsAnswered()
+	{
+		ToLobby();
+		string host = WWW.HostMap["game-server.example"];
+		WWW.HostMap["game-server.example"] = "127.0.0.1:1";   // nothing listens there
+		Do("press N_Multiplay SendMessage 0 PlayerAttackEnd");
+		WWW.HostMap["game-server.example"] = host;
+		Do("press N_Multiplay MessageAction i@1/0/0/0/9/5/");
+		Do("wait 2");
+		List<string> sent = Relay(1, 2);
+		Assert.Equal("pae@0", sent[0]);
+		Assert.StartsWith("i@", sent[1]);
+		Do("press N_Multiplay MessageAction pae@0");
+		Assert.Equal(true, Find<Dummy>().DummyAni.animator.parameters["A_Attack"]);
+		NoExceptions();
+	}
+
 	[Fact]
 	public void NoAdReadyHidesVideoButtonAndRevivalCostsAGem()
 	{
