@@ -67,13 +67,14 @@ public class ToolTests : GameTest, IDisposable
 		Do("press Navigation Edit 0 0");   // the shipped box at cell 8_12, and one placed at 5,6
 		UnityEngine.Object.Instantiate(Resources.Load("PREFAB/ui_NaviBox"), new Vector3(5f, 0.5f, 6f), Quaternion.identity);
 		Do("press Navigation NaviMapSave 4 2");
-		Do("press Navigation NaviMapSave 4 2");   // again: in place of the first
 		string saved = Xml("Map_Navi");
-		Assert.Single(Regex.Matches(saved, "<Stage4-2>"));
+		Assert.Contains("<Stage4-2>", saved);
 		Assert.Contains("<Stage0-0>", saved);
 		Assert.Contains("<WALL>8_12</WALL>", saved);
 		Assert.Contains("<WALL>20_24</WALL>", saved);
 		Assert.Equal(saved, Uploaded("Map_Navi"));
+		Do("press Navigation NaviMapSave 4 2");   // again: in place of the first
+		Assert.Equal(saved, Xml("Map_Navi"));
 
 		Navigation nav = Find<Navigation>();
 		Assert.False(nav.GetWall(new Vector3(2f, 0f, 3f)));
