@@ -1199,6 +1199,7 @@ public partial class csKey {
 				}
 			}
 			SetString ("PP_PLAYERINFO", _str);	
+			return true;
 		}
 		return false;
 	}
@@ -1553,7 +1554,7 @@ public partial class csKey {
 		int armor_one = armor >= weapone ? armor : weapone;
 		
 		int n_ = armor_one % 10;
-		int n__ = armor_one >= 5 ? 10 : 5;
+		int n__ = n_ >= 5 ? 10 : 5;
 		
 		int lv = armor_one - n_ + n__;
 		

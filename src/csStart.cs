@@ -341,7 +341,7 @@ public class csStart : MonoBehaviour {
 			csKey.SetInt ("PP_NEWPET",0);
 		}
 		
-		if(!csKey.HasKey ("PP_NEXTSTAGEALRAM"))
+		if(!csKey.HasKey ("PP_NEXTLEVELALRAM"))
 		{
 			csKey.SetInt ("PP_NEXTLEVELALRAM",0);
 		}

@@ -120,7 +120,7 @@ public class csWeb : MonoBehaviour
         WWW www = new WWW(user_Php, wForm);
         yield return www;
 
-        if (www.error == null)
+        if (www.error == null && www.text.Trim() != "mysql Server Connection Error")
         {
             csKey.SetInt("PP_VERSION", int.Parse(www.text.Trim()));
         }
