@@ -183,6 +183,12 @@ public class BootTests : GameTest
 		Do("press Ngui btn_lobby");
 		Do("frames 1");
 		Assert.True(N.go_btnPresent.activeSelf);
+
+		csKey.SetInt("PP_THIEF_PRESENT", 1);   // the time asked at csWeb's start renews the present timer too
+		csKey.SetPresentTime(0);
+		csWeb.Instance.GetTime();
+		Assert.True(Until(() => csKey.GetInt("PP_THIEF_PRESENT") == 0));
+		Assert.Equal(csWeb.Instance.ConnectTime, csKey.GetPresentTime());
 		NoExceptions();
 	}
 
