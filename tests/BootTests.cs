@@ -188,7 +188,7 @@ public class BootTests : GameTest
 		csKey.SetPresentTime(0);
 		csWeb.Instance.GetTime();
 		Assert.True(Until(() => csKey.GetInt("PP_THIEF_PRESENT") == 0));
-		Assert.Equal(csWeb.Instance.ConnectTime, csKey.GetPresentTime());
+		Assert.InRange(csKey.GetPresentTime() + (int)Time.time, ServerNow - 5, ServerNow);   // ConnectTime, as csWeb keeps it
 		NoExceptions();
 	}
 

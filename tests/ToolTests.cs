@@ -27,7 +27,7 @@ public class ToolTests : GameTest, IDisposable
 	string Uploaded(string name)
 	{
 		string f = Path.Combine(S.Server.Dir, "upload", name);
-		for (int i = 0; i < 100 && !File.Exists(f); i++) Thread.Sleep(20);
+		for (int i = 0; i < 100 && !(File.Exists(f) && new FileInfo(f).Length > 0); i++) Thread.Sleep(20);   // written, not just made
 		return File.ReadAllText(f);
 	}
 
