@@ -61,9 +61,9 @@ public class ThrowWeapon : MonoBehaviour
         // height into the aim point keeps the turn around the vertical axis only.
         if (Look ) 
         {
-            Vector3 vv = TargetPos;
-            vv.y = transform.position.y;
-            transform.LookAt(vv);
+            Vector3 lookPos = TargetPos;
+            lookPos.y = transform.position.y;
+            transform.LookAt(lookPos);
          
         }
         // A finishing throw always flies straight at TargetPos, whatever bGo was set to.
@@ -166,9 +166,9 @@ public class ThrowWeapon : MonoBehaviour
            
         }
 
-        // Ck decides whether the projectile is spent: in mob mode only when a monster was in
+        // bSpent decides whether the projectile is spent: in mob mode only when a monster was in
         // range, in player mode always.
-        bool Ck = false;
+        bool bSpent = false;
         if (TargetType == TARGETTYPE.mob)
         {
             GameObject[] Team = GameObject.FindGameObjectsWithTag("MOB");
@@ -194,7 +194,7 @@ public class ThrowWeapon : MonoBehaviour
                         Manager.Instance.OnCameraShake(0.2f, 0.8f);
                         m.DamageMoveValue *= 3;
                     }
-                    Ck = true;
+                    bSpent = true;
                   
                 }
             }
@@ -220,10 +220,10 @@ public class ThrowWeapon : MonoBehaviour
                     }
                 }
             }
-            Ck = true;
+            bSpent = true;
         }
 
-        if (Ck)
+        if (bSpent)
         {
             Destroy(gameObject, 0.05f);
             transform.GetComponent<BoxCollider>().enabled = false;
@@ -231,7 +231,7 @@ public class ThrowWeapon : MonoBehaviour
         }
         // This plays once, when the projectile is spent; a mob-mode call with no monster within
         // AttackArea plays nothing.
-        if (Ck && DeathSpawnFX != FX.LIST.None)
+        if (bSpent && DeathSpawnFX != FX.LIST.None)
         {
             FX.Instance.Play(transform.position, DeathSpawnFX);
         }
