@@ -78,7 +78,7 @@ public class Pet : MonoBehaviour
 
 		public void PutHealValue()
 		{
-				HealValue = 10+(int)((float)Manager.Instance.hightLevel*0.5f);
+				HealValue = 10+(int)(Manager.Instance.hightLevel*0.5f);
 		}
 
 		public void OnClickScale (float _endTime, bool _playEnd, float _size)
@@ -224,8 +224,7 @@ public class Pet : MonoBehaviour
 						vTarget = TargetPos;
 				}
 
-				float Gap = 0;
-				Dist = Vector3.Distance (vMy, vTarget) - Gap;
+				Dist = Vector3.Distance (vMy, vTarget);
 
 				Quaternion rot = Quaternion.LookRotation (vTarget - transform.position, new Vector3 (0, 1, 0));
 				transform.rotation = Quaternion.Slerp (transform.rotation, rot, Time.deltaTime * 10f);
