@@ -113,11 +113,11 @@ public class AI_Rule : MonoBehaviour {
         bool bFind = false;
         bool bFindGround = false;
        
-        foreach (GameObject tag in GameObject.FindGameObjectsWithTag("MOB"))
+        foreach (GameObject mob in GameObject.FindGameObjectsWithTag("MOB"))
         {
             bFindGround = false;
-            float x = tag.transform.position.x;
-            float y = tag.transform.position.z;
+            float x = mob.transform.position.x;
+            float y = mob.transform.position.z;
 
             // Bounds are exclusive: a monster exactly on a Manager ground edge is not counted as
             // inside. World z is compared against the vector's y.
@@ -130,9 +130,9 @@ public class AI_Rule : MonoBehaviour {
             {
                 // Every live monster accepted after this replaces TargetMob, so the last one in
                 // scan order is kept. A monster with hp 0 or below is passed over.
-                if (tag.GetComponent<Monster>().GetHp() <= 0)
+                if (mob.GetComponent<Monster>().GetHp() <= 0)
                     continue;
-                TargetMob = tag;
+                TargetMob = mob;
             }
         }
 
@@ -297,7 +297,7 @@ public class AI_Rule : MonoBehaviour {
     /// <summary>
     /// Player stats and TargetMob are read when the delay ends, not when the throw was queued.
     /// </summary>
-    IEnumerator IE_AttackThrow(string obj, float deley)
+    IEnumerator IE_AttackThrow(string throwName, float deley)
     {
         yield return new WaitForSeconds(deley);
 
