@@ -293,7 +293,7 @@ public class Item : MonoBehaviour
 			bGoBag = true;
 			GoBagStartPos = transform.position;
 			FX.Instance.Spawn(transform.position, FX.FXList.money01);
-			((GetComponent(typeof(DestroyTime)) as DestroyTime)).enabled = false;
+			GetComponent<DestroyTime>().enabled = false;
 			break;
 			
 		case TYPE.magnet:
@@ -340,7 +340,7 @@ public class Item : MonoBehaviour
 			bGoBag = true;
 			GoBagStartPos = transform.position;
 			FX.Instance.Spawn(transform.position, FX.FXList.money01);
-			((GetComponent(typeof(DestroyTime)) as DestroyTime)).enabled = false;
+			GetComponent<DestroyTime>().enabled = false;
 			break;
 
 		case TYPE.puggbox:
@@ -396,7 +396,7 @@ public class Item : MonoBehaviour
 		if(Type != TYPE.money && Type != TYPE.cash) return;
 		GoBagT += Time.deltaTime * 3;
 		
-		int _a = 1;
+		int _count = 1;
 
 		transform.position = Vector3.Lerp(GoBagStartPos, Manager.Instance.ui_Bag.transform.position, GoBagT);
 		transform.Rotate(new Vector3(0, 10, 0));
@@ -409,24 +409,24 @@ public class Item : MonoBehaviour
 				{
 					if(transform.localScale.x > 1.1f)
 					{
-						_a = (int)((transform.localScale.x - 1f) / 0.5f) + 1;
+						_count = (int)((transform.localScale.x - 1f) / 0.5f) + 1;
 						
-						int _p = (1 + Manager.Instance.nCurrentGroup) * _a;
+						int _money = (1 + Manager.Instance.nCurrentGroup) * _count;
 						
-						if(_p <= 0) _p = 1;
+						if(_money <= 0) _money = 1;
 						
-						Manager.Instance.StageMoney += _p;
+						Manager.Instance.StageMoney += _money;
 
-						for(int i=1; i<_a; i++)
+						for(int i=1; i<_count; i++)
 							Manager.Instance.AddKey_StageMission("Money");
 					}
 					else 
 					{
-						int _p =  1 + Manager.Instance.nCurrentGroup;
+						int _money =  1 + Manager.Instance.nCurrentGroup;
 						
-						if(_p <= 0) _p = 1;
+						if(_money <= 0) _money = 1;
 						
-						Manager.Instance.StageMoney += _p;
+						Manager.Instance.StageMoney += _money;
 					}
 
 					Manager.Instance.AddKey_StageMission("Money");
@@ -437,7 +437,7 @@ public class Item : MonoBehaviour
 				Manager.Instance.StageCash ++ ;
 			}
 			
-			Manager.Instance.ui_Bag_ItemEat(_a);
+			Manager.Instance.ui_Bag_ItemEat(_count);
 			
 			Ngui.Instance.ui_Money();
 			
