@@ -175,7 +175,7 @@ public class BonusItem : MonoBehaviour
             {
                 if (bCashBouns)
                 {
-                    GameObject item1_ = Instantiate(Resources.Load("PREFAB/item_rareBox"), transform.position + pos, Quaternion.identity) as GameObject;
+                    Instantiate(Resources.Load("PREFAB/item_rareBox"), transform.position + pos, Quaternion.identity);
                 }
                 bRare = true;
             }
@@ -183,13 +183,13 @@ public class BonusItem : MonoBehaviour
             {
                 if (DropMoneyTime > 0.1f)
                 {
-                    GameObject inst1_ = Manager.Instance.MoneyPoolList.Spawn(transform.position);
+                    Manager.Instance.MoneyPoolList.Spawn(transform.position);
                     DropMoneyTime = 0f;
                 }
 
                 if (bCashBouns && DropCashTime > 0.7f && DropCashCount < 5)
                 {
-                    GameObject item1_ = Instantiate(Resources.Load("PREFAB/item_Cash"), transform.position + pos, Quaternion.identity) as GameObject;
+                    Instantiate(Resources.Load("PREFAB/item_Cash"), transform.position + pos, Quaternion.identity);
                     
                     DropCashTime = 0f;
                     DropCashCount++;

@@ -302,7 +302,7 @@ public class Monster : MonoBehaviour
 
         Vector3 pos = new Vector3(x, 0, y);
 
-        GameObject fx_ = Instantiate(Resources.Load("FX/fx_MobSkill_SpawnPoint"), pos, Quaternion.identity) as GameObject;
+        Instantiate(Resources.Load("FX/fx_MobSkill_SpawnPoint"), pos, Quaternion.identity);
         
         StartCoroutine(IE_SpanwPoint(pos, 1.0f));
     }
