@@ -20,7 +20,7 @@ public class ObjectPool : MonoBehaviour
 
 		public void Create (string _name, int _count, Transform _parent)
 		{
-                string str = string.Empty;
+                string netNums = string.Empty;
 
 				for (int i=0; i<_count; i++) {
 						GameObject ob = Instantiate (Resources.Load (_name), StartPoint, Quaternion.identity) as GameObject;
@@ -29,14 +29,14 @@ public class ObjectPool : MonoBehaviour
 						ob.SetActive (false);
 
 						if (_name.IndexOf ("mob_") != -1 && Manager.Instance.MultyMode == Manager.MULTI.Master) {
-								int actnum = Manager.Instance.AddNetObject (ob, 0, false);
-                                str += actnum.ToString() + "/";
+								int netNum = Manager.Instance.AddNetObject (ob, 0, false);
+                                netNums += netNum.ToString() + "/";
 						}
 				}
 
 				if (_name.IndexOf ("mob_") != -1 && Manager.Instance.MultyMode == Manager.MULTI.Master) {
-						string str2 = _name.Split ('/') [1] + "/" + _count + "/" + str;
-						N_Multiplay.Instance.SendMessage (str2, N_Multiplay.PACKAGE.MobCreate);
+						string data = _name.Split ('/') [1] + "/" + _count + "/" + netNums;
+						N_Multiplay.Instance.SendMessage (data, N_Multiplay.PACKAGE.MobCreate);
 				}
 		}
 
