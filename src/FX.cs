@@ -39,26 +39,26 @@ public class FX : MonoBehaviour {
 	public Transform FX_GROUP;
 	public Transform FX_HightGroup;
 	
-	Dictionary<FXList,string> Ani = new Dictionary<FXList,string>();
+	Dictionary<FXList,string> FxName = new Dictionary<FXList,string>();
 	public void Initialize()
 	{
-		Ani[FXList.hit01] = "Hit01";
-		Ani[FXList.money01] = "fx_money1";
-		Ani[FXList.death01] = "fx_Death01";
-		Ani[FXList.partnerDeath] = "fx_partnerDeath";
-		Ani[FXList.hppotion01] = "fx_potion01";
-		Ani[FXList.PlayerHit01] = "fx_PlayerHit";
+		FxName[FXList.hit01] = "Hit01";
+		FxName[FXList.money01] = "fx_money1";
+		FxName[FXList.death01] = "fx_Death01";
+		FxName[FXList.partnerDeath] = "fx_partnerDeath";
+		FxName[FXList.hppotion01] = "fx_potion01";
+		FxName[FXList.PlayerHit01] = "fx_PlayerHit";
 		
-		List[LIST.MobHit01] = 0;
-		List[LIST.MobHit02] = 1;
-		List[LIST.MobHit03] = 2;
-		List[LIST.MobHit04] = 3;
-		List[LIST.MobHit05] = 4;
-		List[LIST.MobHit06] = 5;
-		List[LIST.MobHit07] = 6;
-		List[LIST.Heal]			= 7;
-		List[LIST.GhostAttack]	= 8;
-		List[LIST.PlayerHit01]  = 9;
+		PoolIndex[LIST.MobHit01] = 0;
+		PoolIndex[LIST.MobHit02] = 1;
+		PoolIndex[LIST.MobHit03] = 2;
+		PoolIndex[LIST.MobHit04] = 3;
+		PoolIndex[LIST.MobHit05] = 4;
+		PoolIndex[LIST.MobHit06] = 5;
+		PoolIndex[LIST.MobHit07] = 6;
+		PoolIndex[LIST.Heal]			= 7;
+		PoolIndex[LIST.GhostAttack]	= 8;
+		PoolIndex[LIST.PlayerHit01]  = 9;
 		
 		FX_MonsterHit = new ObjectPool[10];
 		for(int i=0 ; i < FX_MonsterHit.Length ; i++){
@@ -134,20 +134,20 @@ public class FX : MonoBehaviour {
 		GhostAttack		,
 		PlayerHit01		,
 	}
-	Dictionary<LIST,int> List = new Dictionary<LIST, int>();
+	Dictionary<LIST,int> PoolIndex = new Dictionary<LIST, int>();
 	
 	List<SpawnInfo> PlayFxList = new List<SpawnInfo>();
 	public void Play(Vector3 _pos,LIST _List){//make
 		if(_List == LIST.None){return;}
 		if(GameObject.FindGameObjectsWithTag("FX").Length > 40){return;}
-		GameObject Go = FX_MonsterHit[List[_List]].Spawn(_pos);
+		GameObject Go = FX_MonsterHit[PoolIndex[_List]].Spawn(_pos);
 		if(Go == null){return;}
 		Go.GetComponent<ParticleSystem>().Play();
 	}
 	public void Play(Vector3 _pos,LIST _List,Transform _parent){//make
 		if(_List == LIST.None){return;}
 		if(GameObject.FindGameObjectsWithTag("FX").Length > 40){return;}
-		GameObject Go = FX_MonsterHit[List[_List]].Spawn(_pos);
+		GameObject Go = FX_MonsterHit[PoolIndex[_List]].Spawn(_pos);
 		if(Go == null){return;}
 		Go.GetComponent<ParticleSystem>().Play();
 		FollowObject Fo = Go.GetComponent<FollowObject>();
@@ -159,7 +159,7 @@ public class FX : MonoBehaviour {
 		if(_fx != FXList.PlayerHit01){
 			if(FX_GROUP.childCount > 4){return;}
 		}
-		GameObject go = Instantiate(Resources.Load("FX/"+Ani[_fx]) ,_pos, Quaternion.identity) as GameObject;
+		GameObject go = Instantiate(Resources.Load("FX/"+FxName[_fx]) ,_pos, Quaternion.identity) as GameObject;
 		go.transform.parent = FX_GROUP;
 	}
 	
