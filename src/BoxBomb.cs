@@ -16,21 +16,21 @@ public class BoxBomb : MonoBehaviour
 
     private float moveT = 0;
 
-    private float fFlyMonsterTime = 0f;
+    private float fFlyTime = 0f;
 
     private float jumpEndTime = 0.5f;
     private float moveEndTime = 0.6f;
  
     private float jumpY = 1f;
 
-    private float nFlyMonsterDist = -4f;
+    private float fFlyDist = -4f;
     //------------------------------------//
     void Start()
     {
         transform.LookAt( Player.Instance.transform.position );
         transform.Rotate( 0f, Random.Range(-60, 60), 0f);
 
-        nFlyMonsterDist += Random.Range(-1, 3);
+        fFlyDist += Random.Range(-1, 3);
         jumpEndTime += Random.Range(0, 5) * 0.1f;
 
         jumpY += Random.Range(0f, 1.5f); //offset
@@ -54,13 +54,13 @@ public class BoxBomb : MonoBehaviour
 
         float mul_ = 1f / (jumpEndTime + jumpEndTime * 0.8f);
 
-        fFlyMonsterTime += Time.deltaTime * 5f;
+        fFlyTime += Time.deltaTime * 5f;
 
         float value_ = 0f; 
 
         if (t * mul_ <= 1f)
         {
-            value_ = Mathf.Lerp (nFlyMonsterDist, 0, t * mul_);
+            value_ = Mathf.Lerp (fFlyDist, 0, t * mul_);
         }
         else { bMove = false; }
         
