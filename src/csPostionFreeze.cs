@@ -6,11 +6,11 @@ using UnityEngine;
 
 public class csPostionFreeze : MonoBehaviour {
     public bool x, y;
-	Vector3 pos_ ;	
+	Vector3 startPos ;	
 	// Use this for initialization
 	void Start () {
 
-        pos_ = this.transform.position;
+        startPos = this.transform.position;
 	
 	}
 	
@@ -26,16 +26,16 @@ public class csPostionFreeze : MonoBehaviour {
         Vector3 pos = this.transform.position;
         if (x)
         {
-            if (this.transform.position.x != pos_.x)
+            if (this.transform.position.x != startPos.x)
             {
-                pos.x = pos_.x;
+                pos.x = startPos.x;
             }
         }
         if (y)
         {
-            if (this.transform.position.y != pos_.y)
+            if (this.transform.position.y != startPos.y)
             {
-                pos.y = pos_.y;
+                pos.y = startPos.y;
             }
         }
 
