@@ -172,18 +172,18 @@ public class ThrowWeapon : MonoBehaviour
         if (TargetType == TARGETTYPE.mob)
         {
             GameObject[] Team = GameObject.FindGameObjectsWithTag("MOB");
-            foreach (GameObject T in Team)
+            foreach (GameObject go in Team)
             {
-                float fDis = Vector3.Distance(T.transform.position, transform.position);
+                float fDis = Vector3.Distance(go.transform.position, transform.position);
                 if (fDis < AttackArea)
                 {
-                    Monster m = T.GetComponent<Monster>();
+                    Monster m = go.GetComponent<Monster>();
                     m.Damage(Power,null, FxNum);
 
                     // The critical effect is shown on the first monster hit only, then cleared.
                     if (bCri)
                     {
-                        FX.Instance.Hight_Spawn(T.transform.position, "fx_flyMonster01_Cri");
+                        FX.Instance.Hight_Spawn(go.transform.position, "fx_flyMonster01_Cri");
                         bCri = false;
                     }
 
@@ -202,21 +202,21 @@ public class ThrowWeapon : MonoBehaviour
         else if (TargetType == TARGETTYPE.player)
         {
             GameObject[] Team = GameObject.FindGameObjectsWithTag("USER");
-            foreach (GameObject T in Team)
+            foreach (GameObject go in Team)
             {
-                float fDis = Vector3.Distance(T.transform.position, transform.position);
+                float fDis = Vector3.Distance(go.transform.position, transform.position);
                 if (fDis < AttackArea)
                 {
                     Debug.Log("hit");
                     // USER-tagged objects are either Player or Partner, and each takes Power with
                     // a second argument of 0.
-                    if (T.GetComponent<Player>() != null)
+                    if (go.GetComponent<Player>() != null)
                     {
-                        T.GetComponent<Player>().Damage(Power, 0);
+                        go.GetComponent<Player>().Damage(Power, 0);
                     }
                     else
                     {
-                        T.GetComponent<Partner>().Damage(Power, 0);
+                        go.GetComponent<Partner>().Damage(Power, 0);
                     }
                 }
             }
