@@ -341,7 +341,7 @@ public class AI_Rule : MonoBehaviour {
         //타겟이 있을 경우 타겟으로 이동
         if (TargetMob != null)
         {
-            Vector3 _v = new Vector3(TargetMob.transform.position.x, 0, TargetMob.transform.position.z);
+            Vector3 _mobPos = new Vector3(TargetMob.transform.position.x, 0, TargetMob.transform.position.z);
 
             //타겟 몬스터를 바라보게 회전.
             Quaternion rq = Quaternion.LookRotation(TargetMob.transform.position - this.transform.position, new Vector3(0, 1, 0));
@@ -349,7 +349,7 @@ public class AI_Rule : MonoBehaviour {
             transform.rotation = Quaternion.Slerp(transform.rotation, rq, Time.deltaTime * 6.0f);
 
             //공격 범위 바깥에 있을 경우 이동
-            if (Vector3.Distance(_v, transform.position) > Player.Instance.AttackDist)
+            if (Vector3.Distance(_mobPos, transform.position) > Player.Instance.AttackDist)
                 transform.Translate(0, 0, Player.Instance.PlayerMoveSpeed * Time.deltaTime);
             else if (bAttack)
             {
