@@ -83,7 +83,7 @@ public class Monster : MonoBehaviour
 	// Use this for initialization
 	void Awake () 
     {
-        Mtl = AniObj.transform.Find("" + AniObj.name).renderer.materials[0];
+        Mtl = AniObj.transform.Find(AniObj.name).renderer.materials[0];
         DamageMoveValueClone = DamageMoveValue;
         RunSpeedClone = RunSpeed;
 
