@@ -42,20 +42,20 @@ public class Manager : MonoBehaviour {
     public static Dictionary<int, GameObject> NetObject = new Dictionary<int, GameObject>();
     public int AddNetObject(GameObject _go, int _n = 0, bool _set = false)
     {
-        int num_ = _n;
+        int netNum_ = _n;
         if (_set == false)
         {
             if (MultyMode == MULTI.Master)
-                num_ = ++NetObjectNum;
+                netNum_ = ++NetObjectNum;
             else
-                num_ = --NetObjectNum;
+                netNum_ = --NetObjectNum;
         }
 
         Debug.Log(_go.name);
-        _go.GetComponent<NetObjectNumber>().Num = num_;
-        NetObject.Add(num_, _go);
+        _go.GetComponent<NetObjectNumber>().Num = netNum_;
+        NetObject.Add(netNum_, _go);
         
-        return num_;
+        return netNum_;
     }
     public GameObject GetNetObject(int _num)
     {
@@ -182,7 +182,7 @@ public class Manager : MonoBehaviour {
     private bool bDropStage = true;
     private float fCartModeSpawnTime = 0.0f;
     private float fCartModeSpawnTimeEnd = 0.0f;
-    private int fCartModeSpawnCount = 0;
+    private int nCartModeSpawnCount = 0;
     private string[] CartMode_SpawnMobName = new string[] { "mob_DevilkinW01", "mob_Pugg02", "mob_Pugg02", "mob_Thynnus02", "mob_DevilkinW02", "mob_Pugg03", "mob_GoblinW01", "mob_DevilkinW03", "mob_GoblinW01", "mob_Spider01", "mob_ArmorW01", "mob_Ghost03", "mob_GoblinW02", "mob_ArmorW02", "mob_Suri01", "mob_Suri02" };
 
     /* -------------------------------------------
@@ -250,15 +250,15 @@ public class Manager : MonoBehaviour {
 
     void Start () 
     {
-        if ((TapjoyUnity.TJPlacement)csStart.Instance.directPlayPlacement != null)
+        if (csStart.Instance.directPlayPlacement != null)
             csStart.Instance.directPlayPlacement.RequestContent();
         else
             csStart.Instance.directPlayPlacement = TapjoyUnity.TJPlacement.CreatePlacement("Video");
 
-        if ((TapjoyUnity.TJPlacement)csStart.Instance.displayPlacement != null)
+        if (csStart.Instance.displayPlacement != null)
             csStart.Instance.displayPlacement.RequestContent();
 
-        if ((TapjoyUnity.TJPlacement)csStart.Instance.offerwelPlacement != null)
+        if (csStart.Instance.offerwelPlacement != null)
             csStart.Instance.offerwelPlacement.RequestContent();
 
 
@@ -300,8 +300,8 @@ public class Manager : MonoBehaviour {
 
         Ngui.Instance.ui_inGameUi(false);
         Player.Instance.SetCostume(false, 0);
-        int costmNum_ = Player.Instance.Costume_Num;
-        PlayerState.Instance.Initialize(PlayerNum, costmNum_);
+        int costumeNum_ = Player.Instance.Costume_Num;
+        PlayerState.Instance.Initialize(PlayerNum, costumeNum_);
 
         nCurrentGroup = csKey.GetCurrentLevelGroup();
         MapObj(nCurrentGroup);
@@ -328,7 +328,7 @@ public class Manager : MonoBehaviour {
             case 5:
                 FX.Instance.Initialize();
                 Ngui.Instance.btn_start();
-                PlayerState.Instance.Initialize(PlayerNum, costmNum_);
+                PlayerState.Instance.Initialize(PlayerNum, costumeNum_);
                 return;             // 새로 시작하기
             case 6:
                 FX.Instance.Initialize();
@@ -408,12 +408,12 @@ public class Manager : MonoBehaviour {
             {
                 int presentTime = csKey.GetPresentTime();
                 int nowTime = csWeb.Instance.ConnectTime + (int)Time.time;
-                int ttt = nowTime - csKey.GetPresentTime();
+                int elapsed = nowTime - presentTime;
 
-                if (ttt <= 0)
+                if (elapsed <= 0)
                     return;
 
-                if (ttt > 21600)
+                if (elapsed > 21600)
                 {
                     Ngui.Instance.win_PresentOpen();
                 }
@@ -422,7 +422,7 @@ public class Manager : MonoBehaviour {
     }
     void OnApplicationPause(bool pauseStatus)
     {
-        if ((int)GameMode == (int)GAMEMODE.Play)
+        if (GameMode == GAMEMODE.Play)
         {
             Ngui.Instance.win_PauseOpen();
         }
@@ -540,8 +540,8 @@ public class Manager : MonoBehaviour {
         csSound.Instance.Play(csSound.TYPE.Present);
         
         yield return new WaitForSeconds(0.2f);
-        int num_ = hightLevel - (nCurrentGroup * 3) - UpBlock;
-        Ngui.Instance.win_NextLevelAlramOpen(num_ + 1, true);
+        int groupLevel_ = hightLevel - (nCurrentGroup * 3) - UpBlock;
+        Ngui.Instance.win_NextLevelAlramOpen(groupLevel_ + 1, true);
     }
     // Update is called once per frame
     void Update () {
@@ -577,7 +577,7 @@ public class Manager : MonoBehaviour {
         isMonsterDeath();
         isDamageText();
 
-        if ((int)GameMode == (int)GAMEMODE.Play || GameMode == GAMEMODE.Clear || GameMode == GAMEMODE.TutorialPlay)
+        if (GameMode == GAMEMODE.Play || GameMode == GAMEMODE.Clear || GameMode == GAMEMODE.TutorialPlay)
         {
             Touch();
             LevelPlayerTime += Time.deltaTime;
@@ -625,19 +625,19 @@ public class Manager : MonoBehaviour {
     {
         int code = csKey.Get_MissionCodeNum(_string);
 
-        string[] stage_ = StageMission.Split('/');
+        string[] missions_ = StageMission.Split('/');
         string strResult = string.Empty;
 
-        for (int i = 0; i < stage_.Length - 1; i++)
+        for (int i = 0; i < missions_.Length - 1; i++)
         {
             if (code == i)
             {
-                int num_ = int.Parse(stage_[i].Split('_')[1]);
-                num_++;
-                strResult += stage_[i].Split('_')[0] + "_" + num_.ToString() + "/";
+                int count_ = int.Parse(missions_[i].Split('_')[1]);
+                count_++;
+                strResult += missions_[i].Split('_')[0] + "_" + count_.ToString() + "/";
             }
             else
-                strResult += stage_[i] + "/";
+                strResult += missions_[i] + "/";
         }
         StageMission = strResult;
     }
@@ -702,14 +702,11 @@ public class Manager : MonoBehaviour {
         else if (cnt > 2)
             Instance.OnCameraShake(0.1f, 0.1f);
 
-        int a = 0;
-
         for (int i = 0; i < 5; i++)
         {
             if (MonsterDeathList.Count <= 0)
                 break;
 
-            a++;
             MonsterDeathList[0].GetComponent<Monster>().Death();
             MonsterDeathList.Remove(MonsterDeathList[0]);
             MobKillCount--;
@@ -728,7 +725,7 @@ public class Manager : MonoBehaviour {
     private IEnumerator IE_TimeScale(float deley, float _time)
     {
         yield return new WaitForSeconds(deley);
-        if ((int)GameMode == (int)GAMEMODE.Play || GameMode == GAMEMODE.TutorialPlay || GameMode == GAMEMODE.Clear)
+        if (GameMode == GAMEMODE.Play || GameMode == GAMEMODE.TutorialPlay || GameMode == GAMEMODE.Clear)
         {
             Time.timeScale = _time;
         }
@@ -739,8 +736,7 @@ public class Manager : MonoBehaviour {
     {
         if (DamageTextList.Count > 15)
             return;
-        Vector4 V4 = new Vector4(_pos.x,_pos.y,_pos.z,(float)_dmg);
-        DamageTextList.Add(V4);
+        DamageTextList.Add(new Vector4(_pos.x,_pos.y,_pos.z,_dmg));
     }
     private void isDamageText()
     {
@@ -769,13 +765,13 @@ public class Manager : MonoBehaviour {
 
                 go_DamageText[nDamageTextNum].transform.GetChild(0).localPosition = Vector3.zero;
 
-                int num_ = (int)DamageTextList[0].w;
+                int damage_ = (int)DamageTextList[0].w;
                 FollowText fT = go_DamageText[nDamageTextNum].GetComponent<FollowText>();
                 fT.Pos_Target = pos_;
-                 if (num_ > 10000)
+                 if (damage_ > 10000)
                      go_DamageText[nDamageTextNum].transform.GetChild(0).GetComponent<UILabel>().text = "!";
                 else
-                    go_DamageText[nDamageTextNum].transform.GetChild(0).GetComponent<UILabel>().text = "-" + num_.ToString();
+                    go_DamageText[nDamageTextNum].transform.GetChild(0).GetComponent<UILabel>().text = "-" + damage_.ToString();
 
                 fT.TargetPosUpdate();
                 
@@ -795,15 +791,15 @@ public class Manager : MonoBehaviour {
 
         for (int i = 0; i < 15; i++)
         {
-            GameObject Back_ = Instantiate(Resources.Load("PREFAB/ui_damageText"), Vector3.zero, Quaternion.identity) as GameObject;
-            Back_.GetComponent<FollowText>().Pos_Target = new Vector3(0, 10000, 0);
-            Back_.transform.localRotation = new Quaternion(1, 0, 0, 1);
-            Back_.GetComponent<FollowText>().gameCamera = Instance.GameCamera.camera;
-            go_DamageText[i] = Back_;
+            GameObject damageText_ = Instantiate(Resources.Load("PREFAB/ui_damageText"), Vector3.zero, Quaternion.identity) as GameObject;
+            damageText_.GetComponent<FollowText>().Pos_Target = new Vector3(0, 10000, 0);
+            damageText_.transform.localRotation = new Quaternion(1, 0, 0, 1);
+            damageText_.GetComponent<FollowText>().gameCamera = Instance.GameCamera.camera;
+            go_DamageText[i] = damageText_;
         }
     }
 
-    public void MapObj(int n )
+    public void MapObj(int _group)
     {
         int UpBlock = csKey.GetStageLevelUpBlock();
         if (UpBlock > 0)
@@ -822,7 +818,7 @@ public class Manager : MonoBehaviour {
         {
             Destroy(GameObject.FindGameObjectsWithTag("MAPOBJ")[i]);
         }
-        if (n > MonsterPowerUpBlock)
+        if (_group > MonsterPowerUpBlock)
             return;
 
         int objCount = UnityEngine.Random.Range(3, 5);
@@ -842,7 +838,7 @@ public class Manager : MonoBehaviour {
 
                 Vector3 _pos = new Vector3(_X, _Y, _Z);
 
-                GameObject Back_ = Instantiate(Resources.Load("PREFAB/bg_obj_" + _num.ToString()), _pos, Quaternion.identity) as GameObject;
+                Instantiate(Resources.Load("PREFAB/bg_obj_" + _num.ToString()), _pos, Quaternion.identity);
             }
         }
 
@@ -935,11 +931,8 @@ public class Manager : MonoBehaviour {
     }
 
     //---------------Trap_Floor 함수
-    private Vector3 GetPlayerDir(float dist_, Vector3 oldPos, Vector3 newPos)
+    private Vector3 GetPlayerDir(float dist, Vector3 oldPos, Vector3 newPos)
     {
-        float dist = dist_;
-        int newDirX = 0;
-        int newDirZ = 0;
 
 
         Vector3 dir = new Vector3(0, 0, 0);
@@ -997,25 +990,25 @@ public class Manager : MonoBehaviour {
 
         fZoomTime += Time.deltaTime;
                      
-        float tt =3.5f;
+        float size =3.5f;
         
 
         if (fZoomTime < fZoomEndTime * 0.3f)
         {
-            tt = Mathf.SmoothDamp(GameCamera.camera.orthographicSize, 3.5f, ref fZoomValue, 1.0f);
+            size = Mathf.SmoothDamp(GameCamera.camera.orthographicSize, 3.5f, ref fZoomValue, 1.0f);
         }
         else
         {
-            tt = Mathf.SmoothDamp(GameCamera.camera.orthographicSize, 3.6f, ref fZoomValue, 1.0f);
+            size = Mathf.SmoothDamp(GameCamera.camera.orthographicSize, 3.6f, ref fZoomValue, 1.0f);
         }
 
-        if (tt < 3.5f)
-            tt = 3.5f;
+        if (size < 3.5f)
+            size = 3.5f;
 
-        else if (tt > 3.6f)
-            tt = 3.6f;
+        else if (size > 3.6f)
+            size = 3.6f;
 
-        GameCamera.camera.orthographicSize = tt;
+        GameCamera.camera.orthographicSize = size;
     }
 
     
@@ -1105,7 +1098,7 @@ public class Manager : MonoBehaviour {
 
             GameObject FootPrint_ = Instantiate(Resources.Load("PREFAB/ui_footPrint1"), _start, Quaternion.identity) as GameObject;
             FootPrint_.transform.LookAt(_end);
-            FootPrint_.transform.Translate(0, 0, (float)i);
+            FootPrint_.transform.Translate(0, 0, i);
         }
     }
     private float SaveValue(float v)
@@ -1117,17 +1110,17 @@ public class Manager : MonoBehaviour {
 
     private string GetCodeByName(string code)
     {
-        string _YourMobName = string.Empty;
+        string mobName = string.Empty;
         switch (code)
         {
-            case "pu0": _YourMobName = "mob_Pugg01"; break;
-            case "pu1": _YourMobName = "mob_Pugg02"; break;
-            case "pu2": _YourMobName = "mob_Pugg03"; break;
-            case "do0": _YourMobName = "mob_Dolem01"; break;
-            case "do1": _YourMobName = "mob_Dolem02"; break;
-            case "do2": _YourMobName = "mob_Dolem03"; break;
+            case "pu0": mobName = "mob_Pugg01"; break;
+            case "pu1": mobName = "mob_Pugg02"; break;
+            case "pu2": mobName = "mob_Pugg03"; break;
+            case "do0": mobName = "mob_Dolem01"; break;
+            case "do1": mobName = "mob_Dolem02"; break;
+            case "do2": mobName = "mob_Dolem03"; break;
         }
-        return _YourMobName;
+        return mobName;
     }
 
     public void Xml_GetMonsterKillCountSpawnData()
@@ -1204,7 +1197,7 @@ public class Manager : MonoBehaviour {
                     if (LoadNum == currentStage - UpBlock)
                     {
                         currentLevel = nBossCount;
-                        int overLevel_ = (int)((float)csKey.GetHightLevel() * 0.333f) - nCurrentGroup;
+                        int overLevel_ = (int)(csKey.GetHightLevel() * 0.333f) - nCurrentGroup;
                         int PlusValue_ = overLevel_ > 0 ? overLevel_ : 0;
                         SpawnMobLimitCount = int.Parse(node.SelectSingleNode("LIMIT").InnerText);
                         if (int.Parse(node.SelectSingleNode("LIMIT").InnerText) != 1)
@@ -1218,7 +1211,7 @@ public class Manager : MonoBehaviour {
                         {
                             SpawnBossCount = int.Parse(node.SelectSingleNode("BOSSCOUNT").InnerText);
                             SpawnBossName = node.SelectSingleNode("BOSS").InnerText;
-                            SpawnBossTiming = (int)((float)SpawnMobCount * 0.5f);
+                            SpawnBossTiming = (int)(SpawnMobCount * 0.5f);
                             
                             if(nBossCount == hightLevel && (nBossCount+1) %3 == 0)
                                 bGoldCrow = true;
@@ -1226,8 +1219,8 @@ public class Manager : MonoBehaviour {
                         int mobs_ = node.SelectNodes("MOB").Count;
                         for (int i = 0; i < mobs_; i++)
                         {
-                            string[] mobData = node.SelectNodes("MOB")[i].InnerText.ToString().Split('/');
-                            for (int j = 0; j < int.Parse(mobData[1].ToString()); j++)
+                            string[] mobData = node.SelectNodes("MOB")[i].InnerText.Split('/');
+                            for (int j = 0; j < int.Parse(mobData[1]); j++)
                             {
                                 SpawnMobList.Add(mobData[0]);
                             }
@@ -1291,10 +1284,9 @@ public class Manager : MonoBehaviour {
         int TotalMobCount_ = 0;
         foreach (XmlElement node in nodeList)
         {
-            float v = ((float)(totalBossCount + 1) * 0.33f);
+            float v = ((totalBossCount + 1) * 0.33f);
             int v2 = ((int)v) > 0 ? ((int)v) : 1;
 
-            int mm_ = (nCurrentGroup + 1);
             TotalMoney += int.Parse(node.SelectSingleNode("MOBCOUNT").InnerText) * v2;
             TotalMoney_ += int.Parse(node.SelectSingleNode("MOBCOUNT").InnerText) * v2;
 
@@ -1303,12 +1295,12 @@ public class Manager : MonoBehaviour {
             cnt++;
             if (node.SelectNodes("BOSSCOUNT").Count != 0)
             {
-                int TM = int.Parse(node.SelectSingleNode("BOSSCOUNT").InnerText);
-                TotalMoney += TM * (totalBossCount + 1);
-                TotalMoney_ += TM * (totalBossCount + 1);
+                int bossCount_ = int.Parse(node.SelectSingleNode("BOSSCOUNT").InnerText);
+                TotalMoney += bossCount_ * (totalBossCount + 1);
+                TotalMoney_ += bossCount_ * (totalBossCount + 1);
 
-                TotalMobCount_ += TM;
-                TotalMobCount += TM;
+                TotalMobCount_ += bossCount_;
+                TotalMobCount += bossCount_;
                 totalBossCount++;
                 bEnd = true;
             }
@@ -1375,16 +1367,16 @@ public class Manager : MonoBehaviour {
 
         XmlNodeList nodeList = xmlDoc.SelectNodes("//Level");
 
-        int isStart = currentStage;
-        int isEnd = (nCurrentGroup + 1) * 3 <= hightLevel ? nCurrentGroupEndStage : Ngui.Xml_GetStageNum(hightLevel + 1 - UpBlock);
+        int startStage = currentStage;
+        int endStage = (nCurrentGroup + 1) * 3 <= hightLevel ? nCurrentGroupEndStage : Ngui.Xml_GetStageNum(hightLevel + 1 - UpBlock);
         int i = 0;
         int loadNum = 0;
         foreach (XmlElement node in nodeList)
         {
-            if (loadNum >= isStart && loadNum < isEnd)
+            if (loadNum >= startStage && loadNum < endStage)
             {
                 SPAWNDATA SD = new SPAWNDATA();
-                int overLevel_ = (int)((float)csKey.GetHightLevel() * 0.333f) - nCurrentGroup;
+                int overLevel_ = (int)(csKey.GetHightLevel() * 0.333f) - nCurrentGroup;
                 int PlusValue_ = overLevel_ > 0 ? overLevel_ : 0;
 
                 int LimitCount = int.Parse(node.SelectSingleNode("LIMIT").InnerText);
@@ -1399,8 +1391,8 @@ public class Manager : MonoBehaviour {
                 if (node.SelectNodes("BOSSCOUNT").Count != 0)
                 {
                     SD.BossCount = int.Parse(node.SelectSingleNode("BOSSCOUNT").InnerText);
-                    SD.BossName = node.SelectSingleNode("BOSS").InnerText.ToString().Split('@')[0];
-                    SD.BossTiming = (int)((float)SD.TotalSpawnCount * 0.5f);
+                    SD.BossName = node.SelectSingleNode("BOSS").InnerText.Split('@')[0];
+                    SD.BossTiming = (int)(SD.TotalSpawnCount * 0.5f);
 
                     if (i + UpBlock == hightLevel && (i + 1) % 3 == 0)
                         SD.bGoldCrow = true;
@@ -1408,7 +1400,7 @@ public class Manager : MonoBehaviour {
                 int mobs_ = node.SelectNodes("MOB").Count;
                 for (int cnt = 0; cnt < mobs_; cnt++)
                 {
-                    string[] mobData = node.SelectNodes("MOB")[cnt].InnerText.ToString().Split('/');
+                    string[] mobData = node.SelectNodes("MOB")[cnt].InnerText.Split('/');
                     int count = int.Parse(mobData[1]);
                     string MobName = mobData[0].Split('@')[0];
                     for (int j = 0; j < count; j++)
@@ -1427,18 +1419,18 @@ public class Manager : MonoBehaviour {
             loadNum++;
         }
 
-        int nMOBNAME_ = nCurrentGroup;
-        switch (nMOBNAME_ / MonsterPowerUpBlock)
+        int cartMobNum_ = nCurrentGroup;
+        switch (cartMobNum_ / MonsterPowerUpBlock)
         {
             case 1:
-                nMOBNAME_ -= MonsterPowerUpBlock;
+                cartMobNum_ -= MonsterPowerUpBlock;
                 break;
             case 2:
-                nMOBNAME_ -= MonsterPowerUpBlock * 2;
+                cartMobNum_ -= MonsterPowerUpBlock * 2;
                 break;
         }
 
-        ObjectPool_Create("PREFAB/" + CartMode_SpawnMobName[nMOBNAME_]);
+        ObjectPool_Create("PREFAB/" + CartMode_SpawnMobName[cartMobNum_]);
 
     }
     void ObjectPool_Create(string _name)
@@ -1476,7 +1468,7 @@ public class Manager : MonoBehaviour {
     {
         fCartModeSpawnTime = 0.0f;
         fCartModeSpawnTimeEnd = 0.0f;
-        fCartModeSpawnCount = 0;
+        nCartModeSpawnCount = 0;
         bCartModeSpawn = true;
     }
     private void MonsterSpawn_CartMode()
@@ -1491,9 +1483,9 @@ public class Manager : MonoBehaviour {
         if (fCartModeSpawnTime < 0.1f)
             return;
 
-        if (fCartModeSpawnTimeEnd > 10.0f || fCartModeSpawnCount > 100)
+        if (fCartModeSpawnTimeEnd > 10.0f || nCartModeSpawnCount > 100)
         {
-            fCartModeSpawnCount = 0;
+            nCartModeSpawnCount = 0;
             fCartModeSpawnTime = 0.0f;
             bCartModeSpawn = false;
             return;
@@ -1502,14 +1494,14 @@ public class Manager : MonoBehaviour {
         if (MobCount >= 30)
             return;
         int rndSpawnPoint_ = UnityEngine.Random.Range(0, SpawnPoint.childCount);
-        int nMOBNAME_ = nCurrentGroup;
-        if(nMOBNAME_ >= MonsterPowerUpBlock)
-            nMOBNAME_ -= MonsterPowerUpBlock;
+        int cartMobNum_ = nCurrentGroup;
+        if(cartMobNum_ >= MonsterPowerUpBlock)
+            cartMobNum_ -= MonsterPowerUpBlock;
 
-        GameObject MobTM = ObjectPoolList["PREFAB/" + CartMode_SpawnMobName[nMOBNAME_]].Spawn(SpawnPoint.GetChild(rndSpawnPoint_).transform.position);
+        GameObject MobTM = ObjectPoolList["PREFAB/" + CartMode_SpawnMobName[cartMobNum_]].Spawn(SpawnPoint.GetChild(rndSpawnPoint_).transform.position);
         Monster mst = MobTM.GetComponent<Monster>();
         mst.bNoDeathCount = true;
-        fCartModeSpawnCount++;
+        nCartModeSpawnCount++;
         fCartModeSpawnTime = 0.0f;
     }
     void MonsterSpawn()
@@ -1517,7 +1509,7 @@ public class Manager : MonoBehaviour {
         if( bStageEnd )
         {
             MobCount = GameObject.FindGameObjectsWithTag("MOB").Length;
-            if((int)GameMode == (int)GAMEMODE.Play && MobCount == 0)
+            if(GameMode == GAMEMODE.Play && MobCount == 0)
             {
                 csSound.Instance.BGM(csSound.TYPE.BGM_MAIN);
                 ClearBox();
@@ -1584,11 +1576,11 @@ public class Manager : MonoBehaviour {
                 mst_.bSkill = true;
 
                 //하인트
-                GameObject Hint_ = Instantiate(Resources.Load("PREFAB/item_crown" + crownName_), mst_.GuardianHelmetPoint.position, Quaternion.identity) as GameObject;
-                Hint_.transform.parent = mst_.GuardianHelmetPoint;
-                Hint_.transform.localPosition = new Vector3(0, 0, 0);
-                Hint_.transform.localRotation = new Quaternion(0, 0, 0, 1);
-                Hint_.transform.localScale = new Vector3(1, 1, 1);
+                GameObject crown_ = Instantiate(Resources.Load("PREFAB/item_crown" + crownName_), mst_.GuardianHelmetPoint.position, Quaternion.identity) as GameObject;
+                crown_.transform.parent = mst_.GuardianHelmetPoint;
+                crown_.transform.localPosition = new Vector3(0, 0, 0);
+                crown_.transform.localRotation = new Quaternion(0, 0, 0, 1);
+                crown_.transform.localScale = new Vector3(1, 1, 1);
             }
             if (StageSpawnInfo[0].TotalSpawnCount <= 0)
             {
@@ -1658,7 +1650,7 @@ public class Manager : MonoBehaviour {
         
         bool First = true;
 
-        int ddd = hightLevel - (nCurrentGroup * 3);
+        int groupLevel = hightLevel - (nCurrentGroup * 3);
         if (nCurrentGroup == 31)
         {
             csKey.SetCurrentStage(nCurrentGroup * 3 - UpBlock);
@@ -1678,7 +1670,7 @@ public class Manager : MonoBehaviour {
                     }
                 }
             }
-            if (ddd == 2)
+            if (groupLevel == 2)
             {
                 csKey.SetCurrentLevelGroup(nCurrentGroup + 1);//이제 다음 그룹 레벨로 바뀜
                 csKey.SetInt("PP_CURRENTLEVELGROUP", nCurrentGroup + 1);//이제 다음 그룹 레벨로 바뀜
@@ -1703,8 +1695,7 @@ public class Manager : MonoBehaviour {
         
         if (nCurrentGroup >= MonsterPowerUpBlock)
         {
-            int ddd__ = hightLevel - (nCurrentGroup * 3);
-            Ngui.Instance.win_ClearWinOpen(false, ddd__ +1);
+            Ngui.Instance.win_ClearWinOpen(false, groupLevel +1);
         }
         else
             Ngui.Instance.win_ClearWinOpen(First, 3);
@@ -1725,8 +1716,8 @@ public class Manager : MonoBehaviour {
         wForm.AddField("def", PlayerState.Instance.GetPlayerValue(PlayerState.STATTYPE.def));
         wForm.AddField("str", PlayerState.Instance.GetPlayerValue(PlayerState.STATTYPE.str));
 
-        string itemS = csKey.GetSlotItem(0).ToString() + "/" + csKey.GetSlotItem(1).ToString() + "/" + csKey.GetSlotItem(2).ToString() + "/";
-        wForm.AddField("item", itemS.ToString());
+        string itemS = csKey.GetSlotItem(0) + "/" + csKey.GetSlotItem(1) + "/" + csKey.GetSlotItem(2) + "/";
+        wForm.AddField("item", itemS);
         WWW www = new WWW(csWeb.Instance.Getuser_Php(), wForm);
 
         yield return www;
@@ -1741,8 +1732,8 @@ public class Manager : MonoBehaviour {
         wForm.AddField("def", PlayerState.Instance.GetPlayerValue(PlayerState.STATTYPE.def));
         wForm.AddField("str", PlayerState.Instance.GetPlayerValue(PlayerState.STATTYPE.str));
 
-        string itemS = csKey.GetSlotItem(0).ToString() + "/" + csKey.GetSlotItem(1).ToString() + "/" + csKey.GetSlotItem(2).ToString() + "/";
-        wForm.AddField("item", itemS.ToString());
+        string itemS = csKey.GetSlotItem(0) + "/" + csKey.GetSlotItem(1) + "/" + csKey.GetSlotItem(2) + "/";
+        wForm.AddField("item", itemS);
 
         WWW www = new WWW(csWeb.Instance.Getuser_Php(), wForm);
 
