@@ -410,12 +410,12 @@ public class Player : MonoBehaviour
 
         if (b_Crazy || b_Finish || bDodge) return -1;
 
-        int state = SkillChange.Instance.SelectSkillNum;
+        int skillNum = SkillChange.Instance.SelectSkillNum;
         if(SkillChange.Instance.OnSkill())
         {
 
 
-            switch(state)
+            switch(skillNum)
             {
                 // 구르기
                 case 0:
@@ -450,7 +450,7 @@ public class Player : MonoBehaviour
 
         }
 
-        return state;
+        return skillNum;
     }
 
 
@@ -613,7 +613,6 @@ public class Player : MonoBehaviour
         // 목표 위치를 바라본다.
 
         // 목표 위치.
-        float Range = 0.1f;
         Vector3 PlayerPos = new Vector3(transform.position.x, 0, transform.position.z);
         Vector3 Target = new Vector3(TargetPos.x, 0, TargetPos.z);
 
@@ -733,7 +732,7 @@ public class Player : MonoBehaviour
         foreach (GameObject mob in GameObject.FindGameObjectsWithTag("MOB"))
         {
             // 그라운드 밖에 것들은 빼야됨.
-            bool maxOut_ = false;
+            bool inGround_ = false;
             float mobPos_x = mob.transform.position.x;
             float mobPos_z = mob.transform.position.z;
             float distVec_ = 0;
@@ -751,10 +750,10 @@ public class Player : MonoBehaviour
             if(mobPos_x < Manager.Instance.GroundMax.x && mobPos_x > Manager.Instance.GroundMin.x &&
                 mobPos_z < Manager.Instance.GroundMax.y && mobPos_z > Manager.Instance.GroundMin.y)
             {
-                maxOut_ = true;
+                inGround_ = true;
             }
 
-            if (maxOut_)
+            if (inGround_)
             {
                 if (distVec_ < AttackDist && TargetMob == null && distVec_ < orgDist) { orgDist = distVec_; nearestGo = mob; }
 
@@ -772,18 +771,18 @@ public class Player : MonoBehaviour
                 nearestList.Remove(TargetMob);
 
                 float maxAngle_ = 0;
-                GameObject weakMob_ = null;
+                GameObject secondMob_ = null;
                 foreach(GameObject mob_ in nearestList) {
 
                     float angle_ = Vector3.Angle(TargetMob.transform.position - transform.position, mob_.transform.position - transform.position);
 
                     if(angle_ < 90 && angle_ > maxAngle_)
                     {
-                        weakMob_ = mob_;
+                        secondMob_ = mob_;
                         maxAngle_ = angle_;
                     }
                 }
-                if (weakMob_ != null) TargetMob_two = weakMob_;
+                if (secondMob_ != null) TargetMob_two = secondMob_;
             }
 
             if (ItemMode != ITEMMODE.cart && State == STATE.idle && AttackType != ATTACKTYPE.knight)
@@ -887,8 +886,8 @@ public class Player : MonoBehaviour
                 }
                 else
                 {
-                    int po = PlayerState.Instance.GetPlayerValue(PlayerState.STATTYPE.str);
-                    col.GetComponent<Monster>().Damage(po, this.gameObject,0);
+                    int power_ = PlayerState.Instance.GetPlayerValue(PlayerState.STATTYPE.str);
+                    col.GetComponent<Monster>().Damage(power_, this.gameObject,0);
                 }
                 
                 Manager.Instance.OnCameraShake(0.05f, 0.05f);
@@ -1464,7 +1463,6 @@ public class Player : MonoBehaviour
 
         int fxNum_ = 0;
         float attackArea_ = 1.3f;
-        bool Doble = false;
         if ( area_r < area_ )
         {
             attackArea_ = attackArea_ + 0.9f;
@@ -1553,7 +1551,6 @@ public class Player : MonoBehaviour
             int area_r = Random.Range(0, 100);
 
             float attackArea_ = 1.1f;
-            bool Doble = false;
             if (area_r < PlayerState.Instance.GetPlayerValue(PlayerState.STATTYPE.area))
             {
                 attackArea_ = attackArea_ + attackArea_;
