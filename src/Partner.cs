@@ -62,12 +62,12 @@ public class Partner : MonoBehaviour
 		{
 				currnetHp = HP;
 
-				GameObject ob = Instantiate (Resources.Load ("PREFAB/Weapon/item_helmet" + Player.Instance.Costume_Num), TM_Helmat.position, Quaternion.identity) as GameObject;
-				ob.transform.parent = TM_Helmat;
-				ob.transform.localPosition = new Vector3 (0.0f, 0.0f, 0.0f);
-				ob.transform.localRotation = new Quaternion (0f, 0f, 0f, 1f);
-				ob.transform.localScale = new Vector3 (1f, 1f, 1f);
-				ob.renderer.material = Resources.Load ("FBX/item/Materials/Costume_" + Player.Instance.Costume_Num + "_" + Player.Instance.Costume_Color_A) as Material;
+				GameObject helmet = Instantiate (Resources.Load ("PREFAB/Weapon/item_helmet" + Player.Instance.Costume_Num), TM_Helmat.position, Quaternion.identity) as GameObject;
+				helmet.transform.parent = TM_Helmat;
+				helmet.transform.localPosition = new Vector3 (0.0f, 0.0f, 0.0f);
+				helmet.transform.localRotation = new Quaternion (0f, 0f, 0f, 1f);
+				helmet.transform.localScale = new Vector3 (1f, 1f, 1f);
+				helmet.renderer.material = Resources.Load ("FBX/item/Materials/Costume_" + Player.Instance.Costume_Num + "_" + Player.Instance.Costume_Color_A) as Material;
 		}
 
 
@@ -190,7 +190,6 @@ public class Partner : MonoBehaviour
 						return;
 				}
 				
-				Vector3 thrownTargetPos = TargetMob.transform.position;
 
 
 				Ani ("attack01");
