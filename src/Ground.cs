@@ -32,36 +32,36 @@ public class Ground : MonoBehaviour
                 int num = Random.Range(0, 7);
                 Quaternion rot = new Quaternion(0, 0, 0, 1);
 
-                string s_ = "1";
+                string blockNum = "1";
 
                 switch (num)
                 {
                     case 1:
                         rot = new Quaternion(0f, 0.7f, 0f, 0.7f);
-                        s_ = "1";
+                        blockNum = "1";
                         break;
                     case 2:
-                        s_ = "2";
+                        blockNum = "2";
                         break;
                     case 3:
                         rot = new Quaternion(0f, 0.7f, 0f, 0.7f);
-                        s_ = "2";
+                        blockNum = "2";
                         break;
                     case 4:
                         rot = new Quaternion(0f, 1f, 0f, 0f);
-                        s_ = "2";
+                        blockNum = "2";
                         break;
                     case 5:
                         rot = new Quaternion(0f, 0.7f, 0f, -0.7f);
-                        s_ = "2";
+                        blockNum = "2";
                         break;
                     case 6: 
-                        s_ = "3"; break;
+                        blockNum = "3"; break;
                     default:
                         break;
                 }
 
-                GameObject grond = Instantiate(Resources.Load("PREFAB/map_block0"+s_), 
+                GameObject grond = Instantiate(Resources.Load("PREFAB/map_block0"+blockNum), 
                                                 new Vector3(2 + (x * 4), 0, 2 + (z * 4)), rot) as GameObject;
 
                 grond.transform.parent = parents.transform;
