@@ -1133,13 +1133,13 @@ public class Manager : MonoBehaviour {
         XmlNodeList nodeList = xmlDoc.SelectNodes("//Level");
 
         int LoadNum = 0;
-        int cnt_ = 0;
-        int pugg_group_ = nCurrentGroup;
+        int level_ = 0;
+        int group_ = nCurrentGroup;
         MobKillCount = GameObject.FindGameObjectsWithTag("MOB").Length;
         MobKillTotalCount = 0;
         foreach (XmlElement node in nodeList)
         {
-            if (pugg_group_ * 3 - UpBlock <= cnt_ && (pugg_group_ + 1) * 3 - UpBlock > cnt_)
+            if (group_ * 3 - UpBlock <= level_ && (group_ + 1) * 3 - UpBlock > level_)
             {
                 if (LoadNum >= currentStage)
                 {
@@ -1157,7 +1157,7 @@ public class Manager : MonoBehaviour {
             }
 
             if(node.SelectNodes("BOSSCOUNT").Count != 0)	// BOSSCOUNT 
-                cnt_++;
+                level_++;
 
             LoadNum++;
         }
