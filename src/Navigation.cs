@@ -30,7 +30,7 @@ public class Navigation : MonoBehaviour {
 	/// <summary>
 	/// Counts makeChild steps in the current search; FindPath resets it and makeChild stops at 300.
 	/// </summary>
-	int test_NaviCount = 0;
+	int naviStepCount = 0;
 	
 	/// <summary>
 	/// Route of the last successful search, in plane coordinates where y stands for world z.
@@ -295,7 +295,7 @@ public class Navigation : MonoBehaviour {
 		
 		// 리스트 초기화
 		DeleteNaviFindBox();
-		test_NaviCount = 0;
+		naviStepCount = 0;
 		
 		NodeList.Clear ();	
 		
@@ -331,9 +331,9 @@ public class Navigation : MonoBehaviour {
 	private bool makeChild(Vector2 _target,Vector2 _pos,int _number)
 	{
 		
-		test_NaviCount++;
+		naviStepCount++;
 		
-		if(test_NaviCount > 300)
+		if(naviStepCount > 300)
 			return false;
 		
 		Vector2 tmpPos = NodeList[_number].pos;
@@ -354,7 +354,7 @@ public class Navigation : MonoBehaviour {
 				GameObject tmp = Instantiate(Resources.Load("PREFAB/ui_NaviFindBox"),new Vector3(NaviRoad[i].x,0,NaviRoad[i].y),Quaternion.identity) as GameObject;
 			}
 			
-			Debug.Log("NaviRoad Loop : " + test_NaviCount);
+			Debug.Log("NaviRoad Loop : " + naviStepCount);
 			
 			return true;
 		}
@@ -382,14 +382,14 @@ public class Navigation : MonoBehaviour {
 		dom.XmlResolver = null;
 		dom.LoadXml(textAsset.text);
 		
-		XmlNodeList path = dom.SelectNodes("//Stage"+stage+"-"+level+"/WALL");
+		XmlNodeList walls = dom.SelectNodes("//Stage"+stage+"-"+level+"/WALL");
 		
-		if(path.Count == 0)
+		if(walls.Count == 0)
 			return;
 		
-		for(int i = 0; i<path.Count; i++)
+		for(int i = 0; i<walls.Count; i++)
 		{
-			string[] tmp = path[i].InnerText.Split('_');
+			string[] tmp = walls[i].InnerText.Split('_');
 			
 			GameObject go_ =Instantiate(Resources.Load("PREFAB/ui_NaviBox"),new Vector3(int.Parse(tmp[0]) * 0.25f,0.5f,int.Parse(tmp[1]) * 0.25f),Quaternion.identity) as GameObject;	
 			go_.transform.parent = obj.transform;
@@ -407,11 +407,11 @@ public class Navigation : MonoBehaviour {
 		dom.XmlResolver = null;
 		dom.LoadXml(textAsset.text);
 		
-		XmlNodeList path = dom.SelectNodes("//Stage"+stage+"-"+level+"/WALL");
+		XmlNodeList walls = dom.SelectNodes("//Stage"+stage+"-"+level+"/WALL");
 		
-		for(int i = 0; i<path.Count; i++)
+		for(int i = 0; i<walls.Count; i++)
 		{
-			string[] tmp = path[i].InnerText.Split('_');
+			string[] tmp = walls[i].InnerText.Split('_');
 			
 			Map[int.Parse(tmp[0])-1,int.Parse(tmp[1])-1] = 1; Map[int.Parse(tmp[0]),int.Parse(tmp[1])-1] = 1;
 			Map[int.Parse(tmp[0])-1,int.Parse(tmp[1])] = 1; Map[int.Parse(tmp[0]),int.Parse(tmp[1])] = 1;
@@ -439,9 +439,9 @@ public class Navigation : MonoBehaviour {
 			
 			XmlElement Ele = doc.CreateElement("Stage"+stage+"-"+level);
 			
-			GameObject[] uselessObj = GameObject.FindGameObjectsWithTag("NAVIBOX");
+			GameObject[] naviBoxes = GameObject.FindGameObjectsWithTag("NAVIBOX");
 			
-			foreach(GameObject go in uselessObj)
+			foreach(GameObject go in naviBoxes)
 			{
 				int x = (int)(go.transform.position.x / 0.25f);
 				int y = (int)(go.transform.position.z / 0.25f);	
