@@ -22,9 +22,9 @@ public class Stage : MonoBehaviour {
 		
 		// Each ROAD node's text, as MapSave writes it, names a prefab under PREFAB/, which is
 		// spawned at the origin.
-		XmlNodeList path = dom.SelectNodes("//Stage"+stage+"-"+level+"/ROAD");
+		XmlNodeList roads = dom.SelectNodes("//Stage"+stage+"-"+level+"/ROAD");
 		
-		foreach(XmlElement e in path)
+		foreach(XmlElement e in roads)
 		{
 			string str = e.InnerText;
 
@@ -33,7 +33,7 @@ public class Stage : MonoBehaviour {
 		
 		XmlNodeList posname = dom.SelectNodes("//Stage"+stage+"-"+level+"/ROAD");
 		
-		foreach(XmlElement e in path)
+		foreach(XmlElement e in roads)
 		{
 
 		}
@@ -60,9 +60,9 @@ public class Stage : MonoBehaviour {
 			
 			XmlElement Ele = doc.CreateElement("Stage"+stage+"-"+level);
 			
-			GameObject[] uselessObj = GameObject.FindGameObjectsWithTag("ROAD");
+			GameObject[] roadObjects = GameObject.FindGameObjectsWithTag("ROAD");
 			
-			foreach(GameObject go in uselessObj)
+			foreach(GameObject go in roadObjects)
 			{
 				xmlMapSaveElement(doc,"ROAD",go.name,Ele);
 				
