@@ -96,9 +96,9 @@ public class N_Multiplay : AndroidNativeExampleBase
 		Manager.Instance.GameMode = Manager.GAMEMODE.Play;
 		
 		// ps/costumeNum/color/color/posX/posZ
-		string _temp = csKey.GetPlayerChr()+"/"+csKey.GetSelectCostume()+"/"+Player.Instance.Costume_Color_A+"/"+Player.Instance.Costume_Color_W+"/"+Player.Instance.transform.position.x+"/"+Player.Instance.transform.position.z+"/";
+		string _initData = csKey.GetPlayerChr()+"/"+csKey.GetSelectCostume()+"/"+Player.Instance.Costume_Color_A+"/"+Player.Instance.Costume_Color_W+"/"+Player.Instance.transform.position.x+"/"+Player.Instance.transform.position.z+"/";
 		
-		SendMessage(_temp, PACKAGE.Init);
+		SendMessage(_initData, PACKAGE.Init);
 		bPlayerInit = true;
 	}
 	
@@ -247,12 +247,12 @@ public class N_Multiplay : AndroidNativeExampleBase
 
 	public void MessageAction(string _str)
 	{
-		string[] _tempStr = _str.Split('@');
-		if(_tempStr.Length < 2) return;	// 태그 없는 패킷 (SendHello)
+		string[] _tagAndData = _str.Split('@');
+		if(_tagAndData.Length < 2) return;	// 태그 없는 패킷 (SendHello)
 		
-		float _x = 0, _y = 0;
-		string[] _data = _tempStr[1].Split('/');
-		switch(_tempStr[0])
+		float _x = 0, _z = 0;
+		string[] _data = _tagAndData[1].Split('/');
+		switch(_tagAndData[0])
 		{
 		case "i":
 			Dummy = UnityEngine.Object.Instantiate(Resources.Load("PREFAB/Dummy_Player0"), new Vector3(11.0f, 0.0f, 7.0f), Quaternion.identity) as GameObject;
@@ -269,8 +269,8 @@ public class N_Multiplay : AndroidNativeExampleBase
 			
 		case "p": // 플레이어 위치
 			_x = float.Parse(_data[0]);
-			_y = float.Parse(_data[1]);
-			Dummy.GetComponent<Dummy>().SetDummyPos(new Vector3(_x, 0.0f, _y));
+			_z = float.Parse(_data[1]);
+			Dummy.GetComponent<Dummy>().SetDummyPos(new Vector3(_x, 0.0f, _z));
 			break;
 			
 		case "pam": // 공격 모션
@@ -287,14 +287,14 @@ public class N_Multiplay : AndroidNativeExampleBase
 			
 		case "dos": // 닷지 시작
 			_x = float.Parse(_data[0]);
-			_y = float.Parse(_data[1]);
-			Dummy.GetComponent<Dummy>().OnDummyDodge(new Vector3(_x, 0.0f, _y));
+			_z = float.Parse(_data[1]);
+			Dummy.GetComponent<Dummy>().OnDummyDodge(new Vector3(_x, 0.0f, _z));
 			break;
 			
 		case "doe": // 닷지 끝
 			_x = float.Parse(_data[0]);
-			_y = float.Parse(_data[1]);
-			Dummy.GetComponent<Dummy>().SetDummyPos(new Vector3(_x, 0.0f, _y));
+			_z = float.Parse(_data[1]);
+			Dummy.GetComponent<Dummy>().SetDummyPos(new Vector3(_x, 0.0f, _z));
 			break;
 			
 		case "fis": // 피니시 시작
@@ -303,8 +303,8 @@ public class N_Multiplay : AndroidNativeExampleBase
 			
 		case "fie": // 피니시 끝
 			_x = float.Parse(_data[0]);
-			_y = float.Parse(_data[1]);
-			Dummy.GetComponent<Dummy>().AttackThrowFinish(new Vector3(_x, 0.0f, _y));
+			_z = float.Parse(_data[1]);
+			Dummy.GetComponent<Dummy>().AttackThrowFinish(new Vector3(_x, 0.0f, _z));
 			break;
 
 		case "moc": // 몹 생성
@@ -319,11 +319,11 @@ public class N_Multiplay : AndroidNativeExampleBase
 				break;
 			}
 			
-			GameObject _type = GameObject.Find("4_ObjectPool");
+			GameObject _pool = GameObject.Find("4_ObjectPool");
 			for(int i = 0; i < _maxMobCount; i++)
 			{
 				GameObject copyMob = UnityEngine.Object.Instantiate(_mobPrefab, new Vector3(100, 0.0f, 0.0f), Quaternion.identity) as GameObject;
-				copyMob.transform.parent = _type.transform;
+				copyMob.transform.parent = _pool.transform;
 				copyMob.SetActive(false);
 				Manager.Instance.AddNetObject(copyMob, int.Parse(_data[i+2]), true);
 			}
@@ -332,12 +332,12 @@ public class N_Multiplay : AndroidNativeExampleBase
 
 		case "mos":	// 몹 보여주기
 			_x = float.Parse(_data[0]);
-			_y = float.Parse(_data[1]);
+			_z = float.Parse(_data[1]);
 			int _mobId = int.Parse(_data[2]);
 
 			GameObject _mob = Manager.Instance.GetNetObject(_mobId);
 			_mob.SetActive(true);
-			_mob.transform.position = new Vector3(_x, 0.0f, _y);
+			_mob.transform.position = new Vector3(_x, 0.0f, _z);
 			break;
 		case "moh":
 			int _hideMobId = int.Parse(_data[0]);
