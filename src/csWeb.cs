@@ -150,7 +150,7 @@ public class csWeb : MonoBehaviour
             else
             {
                 ConnectTimeServer = true;
-                ConnectTime = int.Parse(www.text.Trim().ToString()) - 1424640388 - (int)Time.time;
+                ConnectTime = int.Parse(www.text.Trim()) - 1424640388 - (int)Time.time;
 
                 // 시간 조사대를 시간을 제갱신한다.
                 if (csKey.GetInt("PP_THIEF") == (int)stThief.Get)
@@ -269,22 +269,22 @@ public class csWeb : MonoBehaviour
             }
             else
             {
-                int m_ = 0;
+                int serverTime = 0;
 
                 ConnectTimeServer = true;
-                ConnectTime = int.Parse(www.text.Trim().ToString()) - 1424640388 - (int)Time.time;
+                ConnectTime = int.Parse(www.text.Trim()) - 1424640388 - (int)Time.time;
 
-                m_ = int.Parse(www.text.Trim().ToString()) - 1424640388;
+                serverTime = int.Parse(www.text.Trim()) - 1424640388;
 
                 switch (_type)
                 {
                     case SERVERTIME.petmoney:
-                        csKey.SetPetMoneyTime(m_);
+                        csKey.SetPetMoneyTime(serverTime);
                         csKey.SetInt("PP_THIEF", (int)stThief.None);
                         break;
                     case SERVERTIME.present:
                         Manager.Instance.LocalNotification(Manager.ALRAM.gift, 86400 / 4);
-                        csKey.SetPresentTime(m_);
+                        csKey.SetPresentTime(serverTime);
                         csKey.SetInt("PP_THIEF_PRESENT", (int)stThief.None);
                         break;
                 }
