@@ -107,14 +107,14 @@ public class csStart : MonoBehaviour {
 		
 		EncryptedPlayerPrefs.keys = new string[]{"PREFS_KEY_PLACEHOLDER_0","PREFS_KEY_PLACEHOLDER_1","PREFS_KEY_PLACEHOLDER_2","PREFS_KEY_PLACEHOLDER_3","PREFS_KEY_PLACEHOLDER_4"};
 		
-		int n_teaserCount = UnityEngine.Random.Range(0,2);
+		int shownTeaser = UnityEngine.Random.Range(0,2);
 		
 		if(Teaser.Length>0)
 		{
 			for(int i=0;i<2;i++)
 			{
 				
-				if(i==n_teaserCount)
+				if(i==shownTeaser)
 				{
 					Teaser[i].SetActive(true);
 				}
