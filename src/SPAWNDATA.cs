@@ -3,7 +3,7 @@ using System.Collections.Generic;
 internal class SPAWNDATA  {
 	
 	public List<string> SpawnMobList = new List<string>();
-	int n;
+	int nextMob;
 	public int OneSpawnCount;
 	public int Limit;
 	public int TotalSpawnCount;
@@ -14,14 +14,14 @@ internal class SPAWNDATA  {
 	
 	public string GetMobName()
 	{
-		if(n >= SpawnMobList.Count)
+		if(nextMob >= SpawnMobList.Count)
 		{
-			n = 0;
+			nextMob = 0;
 		}		
 		
-		string s = SpawnMobList[n];
+		string s = SpawnMobList[nextMob];
 		
-		n++;
+		nextMob++;
 		
 		return s;
 	}
