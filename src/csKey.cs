@@ -92,28 +92,28 @@ public partial class csKey {
 	public static string GetBuffRandomCode(){
 		Dictionary<string,int> _rearItemCode = GetRearItemList();
 		
-		int totalrate = UnityEngine.Random.Range(0 , _rearItemCode.Count);
-		int rearnum = 0;
+		int pick = UnityEngine.Random.Range(0 , _rearItemCode.Count);
+		int index = 0;
 		string _name = string.Empty;
 		foreach(string key in _rearItemCode.Keys){
-			if(rearnum==totalrate){
+			if(index==pick){
 				_name = key;
 				break;
 			}
-			rearnum ++;
+			index ++;
 		}
 		return _name;
 	}
 	
 	public static string GetDropRareItemCode(int _lvStartNum, int _lvEndNum, int _grade = 0){
-		Dictionary<string,int> _rearItemCode01 = GetRearItemList();
+		Dictionary<string,int> _rearItemCode = GetRearItemList();
 		Dictionary<int,int> _rearItemLv = GetRearItemLvList();
 		
 		int totalrate = 0;
 		
-		foreach(string key in _rearItemCode01.Keys)
+		foreach(string key in _rearItemCode.Keys)
 		{			
-			totalrate += _rearItemCode01[key];
+			totalrate += _rearItemCode[key];
 		}
 		
 		int totalLv = 0;
@@ -147,9 +147,9 @@ public partial class csKey {
 		int CurrentRate = 0;
 		int CurrentRateMax = 0;
 
-		foreach(string rearCode in _rearItemCode01.Keys)
+		foreach(string rearCode in _rearItemCode.Keys)
 		{			
-			CurrentRateMax += _rearItemCode01[rearCode];
+			CurrentRateMax += _rearItemCode[rearCode];
 			
 			if(CurrentRate <= rearnum && CurrentRateMax > rearnum)
 			{
@@ -323,15 +323,15 @@ public partial class csKey {
 		
 		string[] _data_ = GetString("PP_PLAYERINFO").Split (new char[]{'/'});
 		string _str_ = string.Empty;
-		int _n = -1;
+		int slot = -1;
 		for(int i=0;i<6;i++){
 			if(_data_[38+i] == "c"+n){
-				_n = i;
+				slot = i;
 			}
 		}
-		if(_n != -1){ 
+		if(slot != -1){ 
 			for(int i=0;i<_data_.Length-1;i++){
-				if(i==38+_n){
+				if(i==38+slot){
 					_str_ += "0/";
 				}else{
 					_str_ += _data_[i] + "/";			
@@ -345,16 +345,16 @@ public partial class csKey {
 	public static bool AddCard(string name){
 		string[] _data = GetString("PP_CARD").Split (new char[]{'/'});
 		string _str = string.Empty;
-		int c = 0;
+		int added = 0;
 		for(int i=0;i<_data.Length-1;i++){
-			if(_data[i] == "0" && c == 0){
+			if(_data[i] == "0" && added == 0){
 				_str += name + "/";
-				c = 1;
+				added = 1;
 			}else{
 				_str += _data[i] + "/";			
 			}
 		}
-		if(c == 0){
+		if(added == 0){
 			return false;
 		}else{
 			SetString ("PP_CARD",_str);
@@ -418,20 +418,20 @@ public partial class csKey {
 	public static bool PutSlotCard(int n){
 		string[] _data = GetString("PP_PLAYERINFO").Split (new char[]{'/'});
 		string _str = string.Empty;
-		int a = -1;
+		int freeSlot = -1;
 		for(int i=0;i<6;i++){
 			if(_data[38+i] == "c"+n){
 				return false;
 			}
-			if(_data[38+i] == "0" && a == -1){
-				a = i;
+			if(_data[38+i] == "0" && freeSlot == -1){
+				freeSlot = i;
 			}
 		}	
-		if(a == -1){
+		if(freeSlot == -1){
 			return false;
 		}
 		for(int i=0;i<_data.Length-1;i++){
-			if(i==38+a){
+			if(i==38+freeSlot){
 				_str += ("c"+n).ToString() + "/";			
 			}else{
 				_str += _data[i] + "/";			
@@ -502,16 +502,16 @@ public partial class csKey {
 		
 		string[] _data = GetString("PP_BAG").Split (new char[]{'/'});
 		string _str = string.Empty;
-		int c = 0;
+		int added = 0;
 		for(int i=0;i<24;i++){
-			if(_data[i] == "0" && c == 0){
+			if(_data[i] == "0" && added == 0){
 				_str += name + "/";
-				c = 1;
+				added = 1;
 			}else{
 				_str += _data[i] + "/";			
 			}
 		}
-		if(c == 0){
+		if(added == 0){
 			return false;
 		}else{
 			SetString ("PP_BAG",_str);
@@ -674,7 +674,7 @@ public partial class csKey {
 	public static bool PutSlotItem(int n){
 		string[] _data = GetString("PP_PLAYERINFO").Split (new char[]{'/'});
 		string _str = string.Empty;
-		int a = -1;
+		int freeSlot = -1;
 		for(int i=0;i<3;i++){
 			if(_data[4+i][0] == GetBagItem(n)[0]){
 				return false;
@@ -685,15 +685,15 @@ public partial class csKey {
 				break;
 			}
 			if(_data[4+i] == "0"){
-				a = i;
+				freeSlot = i;
 				break;
 			}
 		}	
-		if(a == -1){
+		if(freeSlot == -1){
 			return false;
 		}
 		for(int i=0;i<_data.Length-1;i++){
-			if(i==4+a){
+			if(i==4+freeSlot){
 				_str += GetBagItem(n).ToString() + "/";			
 			}else{
 				_str += _data[i] + "/";			
@@ -1551,12 +1551,12 @@ public partial class csKey {
 		
 		int armor = GetArmor_Lv();
 		int weapone = GetWeapone_Lv();
-		int armor_one = armor >= weapone ? armor : weapone;
+		int highLv = armor >= weapone ? armor : weapone;
 		
-		int n_ = armor_one % 10;
-		int n__ = n_ >= 5 ? 10 : 5;
+		int lastDigit = highLv % 10;
+		int roundUp = lastDigit >= 5 ? 10 : 5;
 		
-		int lv = armor_one - n_ + n__;
+		int lv = highLv - lastDigit + roundUp;
 		
 		int num = _num * 2;
 		for(int i=0;i<_data.Length-1;i++){	
