@@ -391,7 +391,7 @@ public partial class csKey {
 		
 		for(int i=0;i<_data.Length-1;i++){
 			if(i==n1){
-				_str += _card.Split('_')[0].ToString()+"_"+lvNum.ToString()+"/";			
+				_str += _card.Split('_')[0]+"_"+lvNum.ToString()+"/";			
 			}else{
 				_str += _data[i] + "/";			
 			}
@@ -432,7 +432,7 @@ public partial class csKey {
 		}
 		for(int i=0;i<_data.Length-1;i++){
 			if(i==38+freeSlot){
-				_str += ("c"+n).ToString() + "/";			
+				_str += "c"+n + "/";			
 			}else{
 				_str += _data[i] + "/";			
 			}
@@ -694,7 +694,7 @@ public partial class csKey {
 		}
 		for(int i=0;i<_data.Length-1;i++){
 			if(i==4+freeSlot){
-				_str += GetBagItem(n).ToString() + "/";			
+				_str += GetBagItem(n) + "/";			
 			}else{
 				_str += _data[i] + "/";			
 			}
@@ -788,7 +788,7 @@ public partial class csKey {
 	
 	public static int GetCurrentLevelGroup(){
 		string[] _data = GetString("PP_PLAYERINFO").Split (new char[]{'/'});
-		int num = int.Parse(_data[32].ToString());
+		int num = int.Parse(_data[32]);
 		if(num < 0){
 			num = 1;
 		}
@@ -797,7 +797,7 @@ public partial class csKey {
 	
 	public static int GetHightLevel(){
 		string[] _data = GetString("PP_PLAYERINFO").Split (new char[]{'/'});
-		int num = int.Parse(_data[16].ToString());
+		int num = int.Parse(_data[16]);
 		if(num < 0){
 			num = 1;
 		}
@@ -849,7 +849,7 @@ public partial class csKey {
 	public static int GetCurrentStage(){
 		
 		string[] _data = GetString("PP_PLAYERINFO").Split (new char[]{'/'});
-		int num = int.Parse(_data[18].ToString());
+		int num = int.Parse(_data[18]);
 		return num;
 	}
 	
@@ -876,7 +876,7 @@ public partial class csKey {
 	
 	public static int GetCurrentLevel(){
 		string[] _data = GetString("PP_PLAYERINFO").Split (new char[]{'/'});
-		int num = int.Parse(_data[17].ToString());
+		int num = int.Parse(_data[17]);
 		return num;
 	}
 	
@@ -938,7 +938,7 @@ public partial class csKey {
 	
 	public static bool GetStory(int n){
 		string[] _data = GetString("PP_STORYLIST").Split (new char[]{'/'});
-		int num = int.Parse(_data[n].ToString());
+		int num = int.Parse(_data[n]);
 		if(num == 1){
 			return false;
 		}
@@ -1462,7 +1462,7 @@ public partial class csKey {
 	public static int GetPetMoneyTime(){
 		string[] _data = GetString("PP_PLAYERINFO").Split (new char[]{'/'});
 		
-		return int.Parse(_data[26].ToString());
+		return int.Parse(_data[26]);
 	}
 	
 	public static void SetPetMoneyTime(int _t){
@@ -1481,7 +1481,7 @@ public partial class csKey {
 	public static int GetPresentTime(){
 		string[] _data = GetString("PP_PLAYERINFO").Split (new char[]{'/'});
 		
-		return int.Parse(_data[35].ToString());
+		return int.Parse(_data[35]);
 	}
 	
 	public static void SetPresentTime(int _t){
@@ -1501,7 +1501,7 @@ public partial class csKey {
 	// << PetMoneyStorageLv >>
 	public static int GetPetMoneyStorageLv(){
 		string[] _data = GetString("PP_PLAYERINFO").Split (new char[]{'/'});
-		return int.Parse(_data[25].ToString());
+		return int.Parse(_data[25]);
 	}
 	
 	public static void SetPetMoneyStorageLv(int _t){
@@ -1521,7 +1521,7 @@ public partial class csKey {
 	
 	public static int GetNotificationId(int _n){
 		string[] _data = GetString("PP_NOTIFICATION").Split (new char[]{'/'});		
-		return int.Parse(_data[_n].ToString());
+		return int.Parse(_data[_n]);
 	}
 	
 	public static void SetNotificationId(int _n, int _id){
@@ -1542,7 +1542,7 @@ public partial class csKey {
 	public static int GetCostume(int _num){
 		string[] _data = GetString("PP_COSTUME").Split (new char[]{'/'});		
 		int num = _num * 2 + 1;
-		return int.Parse(_data[num].ToString());
+		return int.Parse(_data[num]);
 	}
 	
 	public static void SetCostumeBuy(int _num){
@@ -1576,7 +1576,7 @@ public partial class csKey {
 	public static int GetSelectCostume(){
 		string[] _data = GetString("PP_PLAYERINFO").Split (new char[]{'/'});
 		
-		return int.Parse(_data[36].ToString());
+		return int.Parse(_data[36]);
 	}
 	
 	public static void SetSelectCostume(int _t){
