@@ -375,7 +375,7 @@ public class Navigation : MonoBehaviour {
 	/// </summary>
 	private void CreatdNaviBox(int stage,int level)
 	{
-		GameObject obj = GameObject.Find("3_Editbox");
+		GameObject editBoxRoot = GameObject.Find("3_Editbox");
 		
 		TextAsset textAsset = (TextAsset)Resources.Load("XML/Map_Navi", typeof(TextAsset));
 		XmlDocument dom = new XmlDocument();
@@ -392,7 +392,7 @@ public class Navigation : MonoBehaviour {
 			string[] tmp = walls[i].InnerText.Split('_');
 			
 			GameObject go_ =Instantiate(Resources.Load("PREFAB/ui_NaviBox"),new Vector3(int.Parse(tmp[0]) * 0.25f,0.5f,int.Parse(tmp[1]) * 0.25f),Quaternion.identity) as GameObject;	
-			go_.transform.parent = obj.transform;
+			go_.transform.parent = editBoxRoot.transform;
 		}
 	}
 	

@@ -45,7 +45,7 @@ public class Stage : MonoBehaviour {
 	/// </summary>
 	public void MapSave(int stage,int level)
 	{
-		GameObject Obj = GameObject.Find("2_Map");
+		GameObject mapRoot = GameObject.Find("2_Map");
 		
 		TextAsset textAsset = (TextAsset)Resources.Load("XML/MapData", typeof(TextAsset));
 		XmlDocument doc = new XmlDocument();
@@ -69,18 +69,18 @@ public class Stage : MonoBehaviour {
 				doc.DocumentElement.AppendChild(Ele);
 			}
 			
-			for(int i = 0; i<Obj.transform.childCount; i++)
+			for(int i = 0; i<mapRoot.transform.childCount; i++)
 			{
 				// ROAD children were written above, so only the rest are stored as name/x/z, e.g.
 				// child "Tree" at x 1.5, z 4 gives "Tree/1.5/4".
-				if(Obj.transform.GetChild(i).tag == "ROAD")
+				if(mapRoot.transform.GetChild(i).tag == "ROAD")
 					continue;
 				
 				string value = "";
 				
-				value += Obj.transform.GetChild(i).name + "/";
-				value += Obj.transform.GetChild(i).transform.position.x + "/";
-				value += Obj.transform.GetChild(i).transform.position.z;
+				value += mapRoot.transform.GetChild(i).name + "/";
+				value += mapRoot.transform.GetChild(i).transform.position.x + "/";
+				value += mapRoot.transform.GetChild(i).transform.position.z;
 				
 				xmlMapSaveElement(doc,"STARTOBJ",value,Ele);
 				
