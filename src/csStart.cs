@@ -94,7 +94,7 @@ public class csStart : MonoBehaviour {
 	}
 	
 	public void TapJoyTrackEvent( string _name , int _value )	{
-		Tapjoy.TrackEvent(_name, (long)_value);
+		Tapjoy.TrackEvent(_name, _value);
 	}
 	
 	void Awake()
