@@ -1210,8 +1210,8 @@ public class Ngui : MonoBehaviour
 					
 				}
 				
-				cSkillInfo.Label_NextLv_W.text = "LV - " + (int.Parse(itemNode.SelectSingleNode("W").InnerText.ToString() ) + 1) ;
-				cSkillInfo.Label_NextLv_A.text = "LV - " + (int.Parse(itemNode.SelectSingleNode("A").InnerText.ToString() ) + 1) ;
+				cSkillInfo.Label_NextLv_W.text = "LV - " + (int.Parse(itemNode.SelectSingleNode("W").InnerText ) + 1) ;
+				cSkillInfo.Label_NextLv_A.text = "LV - " + (int.Parse(itemNode.SelectSingleNode("A").InnerText ) + 1) ;
 				cSkillInfo.Label_NextLv.text = itemNode.SelectSingleNode("Name").InnerText + " 다음 LV - " + (lv + 2);
 				
 				
@@ -2021,11 +2021,11 @@ public class Ngui : MonoBehaviour
 		Player.Instance.DamageColorReset();
 		
 		btn_Stat();
-		if((int)csKey.GetInt("PP_GAMEMODE") == (int)Manager.GAMEMODE.win_Revival)
+		if(csKey.GetInt("PP_GAMEMODE") == (int)Manager.GAMEMODE.win_Revival)
 		{
 			winRivival.SetActive(false);
 		}
-		else if((int)csKey.GetInt("PP_GAMEMODE") == (int)Manager.GAMEMODE.Death)
+		else if(csKey.GetInt("PP_GAMEMODE") == (int)Manager.GAMEMODE.Death)
 		{
 			winDeath.SetActive(false);
 		}
@@ -2079,11 +2079,11 @@ public class Ngui : MonoBehaviour
 		Player.Instance.SetCostume(false,0);
 		
 		
-		if((int)csKey.GetInt("PP_GAMEMODE") == (int)Manager.GAMEMODE.win_Revival)
+		if(csKey.GetInt("PP_GAMEMODE") == (int)Manager.GAMEMODE.win_Revival)
 		{
 			win_RevivalOpen();
 		}
-		else if((int)csKey.GetInt("PP_GAMEMODE") == (int)Manager.GAMEMODE.Death)
+		else if(csKey.GetInt("PP_GAMEMODE") == (int)Manager.GAMEMODE.Death)
 		{
 			win_DeathMenuOpen();
 		}
@@ -2490,7 +2490,7 @@ public class Ngui : MonoBehaviour
 		}
 		int m = csKey.GetMoney();
 		int lv = int.Parse(csKey.GetBagItem(BagItemSelectionNum).Split('_')[1]) + 1;
-		int price = Xml_ArtifactUpgread_Money(csKey.GetBagItem(BagItemSelectionNum).Split('_')[0].ToString(),lv);
+		int price = Xml_ArtifactUpgread_Money(csKey.GetBagItem(BagItemSelectionNum).Split('_')[0],lv);
 		
 		if(m - price >= 0 )
 		{
@@ -2619,7 +2619,7 @@ public class Ngui : MonoBehaviour
 		//유물 업그레이드시 가격표시.....
 
 		int lv = int.Parse(csKey.GetBagItem(BagItemSelectionNum).Split('_')[1]) + 1;
-		int price = Xml_ArtifactUpgread_Money(csKey.GetBagItem(BagItemSelectionNum).Split('_')[0].ToString(),lv);
+		int price = Xml_ArtifactUpgread_Money(csKey.GetBagItem(BagItemSelectionNum).Split('_')[0],lv);
 		
 		
 		Bag_Label[1].text = price.ToString();
@@ -2670,7 +2670,7 @@ public class Ngui : MonoBehaviour
 		TextAsset textAsset = (TextAsset)Resources.Load("XML/Weapon" , typeof(TextAsset));
 		XmlDocument xmlDoc = new XmlDocument();
 		xmlDoc.LoadXml(textAsset.text);
-		XmlNodeList itemNodes = xmlDoc.SelectNodes("//" + _code.ToString() + _itemNum.ToString() );
+		XmlNodeList itemNodes = xmlDoc.SelectNodes("//" + _code + _itemNum.ToString() );
 		
 		int price = 0;
 		float mul = 0;
@@ -2717,7 +2717,7 @@ public class Ngui : MonoBehaviour
 			}
 			else
 			{
-				_sum  += (int)((float)_sum * _mul);	
+				_sum  += (int)(_sum * _mul);	
 			}
 		
 		}
