@@ -599,8 +599,8 @@ public class Ngui : MonoBehaviour
 		if(bCashExpRun == false)
 		{
 			bCashExpRun = true;
-			string[] t = Laber_ItemCashRndExp[1].text.Split(' ');
-			int itemNum = int.Parse(t[1]);
+			string[] levelText = Laber_ItemCashRndExp[1].text.Split(' ');
+			int itemNum = int.Parse(levelText[1]);
 			
 			Sp_CashRndOK.GetComponent<UISprite>().spriteName = "btn_check_green";
 			Sp_CashRndOK.GetComponent<UIButton>().normalSprite = "btn_check_green";
@@ -675,14 +675,14 @@ public class Ngui : MonoBehaviour
 			
 			if(cashData >= 10)
 			{
-				int tempItemNum = 8;
-				if(tempItemNum < itemNum)
+				int endItemNum = 8;
+				if(endItemNum < itemNum)
 				{
 					itemNum = 9;
-					tempItemNum = 9; 
+					endItemNum = 9; 
 				}
 
-				if(csKey.AddBagItem(csKey.GetDropRareItemCode(itemNum,tempItemNum,buyBegData)) == true)
+				if(csKey.AddBagItem(csKey.GetDropRareItemCode(itemNum,endItemNum,buyBegData)) == true)
 				{
 					csSound.Instance.Play(csSound.TYPE.Present);
 					csKey.SubCash(10);
@@ -2270,8 +2270,8 @@ public class Ngui : MonoBehaviour
 		{
 			if( Xml_GetStageNum((level * 3) - stageNewLevelUp) < curretStageNum)
 			{
-				string[] t = csKey.GetSaveData().Split('/');
-				if(int.Parse(t[5]) == 0 && int.Parse(t[0]) > 0)
+				string[] saveData = csKey.GetSaveData().Split('/');
+				if(int.Parse(saveData[5]) == 0 && int.Parse(saveData[0]) > 0)
 				{
 					winStageLoad.SetActive(true);
 					Time.timeScale = 0;
