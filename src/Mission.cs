@@ -15,24 +15,24 @@ public class Mission : MonoBehaviour {
 
     public void Open()
     {
-        string[] Mission = csKey.GetString("PP_MISSION").Split('/');
+        string[] missions = csKey.GetString("PP_MISSION").Split('/');
 
         int FinCount = 0;
-        for (int i = 0; i < Mission.Length - 1; i++)
+        for (int i = 0; i < missions.Length - 1; i++)
         {
             Xml_GetMission(i);
-            FinCount = int.Parse(Mission[i].Split('_')[0]) > 2 ? FinCount + 1 : FinCount;
+            FinCount = int.Parse(missions[i].Split('_')[0]) > 2 ? FinCount + 1 : FinCount;
         }
-        Label_MissionCount.text = (Mission.Length - 1).ToString() + "  개 미션 중    " + FinCount.ToString()  + " 완료";
+        Label_MissionCount.text = (missions.Length - 1).ToString() + "  개 미션 중    " + FinCount.ToString()  + " 완료";
     }
 
-    void Xml_GetMission(int _n)
+    void Xml_GetMission(int missionNum)
     {
-        TextAsset xDoc = (TextAsset)Resources.Load("XML/Mission", typeof(TextAsset));
+        TextAsset textAsset = (TextAsset)Resources.Load("XML/Mission", typeof(TextAsset));
         XmlDocument doc = new XmlDocument();
-        doc.LoadXml(xDoc.text);
+        doc.LoadXml(textAsset.text);
 
-        XmlNodeList nodes = doc.SelectNodes("//m" + _n.ToString());
+        XmlNodeList nodes = doc.SelectNodes("//m" + missionNum.ToString());
         foreach (XmlElement node in nodes)
         {
             string Img = node.SelectSingleNode("Img").InnerText;
@@ -51,10 +51,10 @@ public class Mission : MonoBehaviour {
             go.GetComponent<MissionBar>().ui_Image.spriteName = Img;
             go.GetComponent<MissionBar>().ui_Image.SetDimensions(x, y);
 
-            go.GetComponent<MissionBar>().MissionNum = _n;
+            go.GetComponent<MissionBar>().MissionNum = missionNum;
             go.GetComponent<MissionBar>().Text = node.SelectSingleNode("Text").InnerText;
 
-            go.GetComponent<MissionBar>().transform.localPosition = new Vector3(0, 162 - (_n) * 182, 0);
+            go.GetComponent<MissionBar>().transform.localPosition = new Vector3(0, 162 - (missionNum) * 182, 0);
             go.transform.localRotation = new Quaternion(0, 0, 0, 1);
             go.transform.localScale = new Vector3(1, 1, 1);
 
