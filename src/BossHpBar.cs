@@ -13,11 +13,11 @@ public class BossHpBar : MonoBehaviour
 
     void ui_hpUpdage()
     {
-		float _bar = 1f / Mob.HP * Mob.GetHp ();
+		float fill = 1f / Mob.HP * Mob.GetHp ();
 
-		Bar.fillAmount = _bar;
+		Bar.fillAmount = fill;
 		
-		if (_bar <= 0) {
+		if (fill <= 0) {
 			gameObject.SetActive(false);
 			transform.Translate(0, 1000f, 0);
 		}

@@ -13,10 +13,10 @@ public class TextAlpha : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		Color alpha = transform.GetComponent<TextMesh>().color;
+		Color color = transform.GetComponent<TextMesh>().color;
 		
-		alpha.a -= Time.deltaTime * 0.8f;
+		color.a -= Time.deltaTime * 0.8f;
 		
-		transform.GetComponent<TextMesh>().color = alpha;
+		transform.GetComponent<TextMesh>().color = color;
 	}
 }

@@ -51,16 +51,16 @@ public class UIViewport : MonoBehaviour
     {
         if (topLeft != null && bottomRight != null)
         {
-            Vector3 leftEdge = sourceCamera.WorldToScreenPoint(topLeft.position);
-            Vector3 rightEdge = sourceCamera.WorldToScreenPoint(bottomRight.position);
+            Vector3 topLeftPoint = sourceCamera.WorldToScreenPoint(topLeft.position);
+            Vector3 bottomRightPoint = sourceCamera.WorldToScreenPoint(bottomRight.position);
 
             // Viewport origin is bottom-left, so y comes from the bottom-right marker. Example: on
             // a 1000x500 screen, topLeft at (100,400) and bottomRight at (600,150) give x 0.1, y
             // 0.3, width 0.5, height 0.5.
-            Rect rect = new Rect(leftEdge.x / Screen.width,
-                                 rightEdge.y / Screen.height,
-                                 (rightEdge.x - leftEdge.x) / Screen.width,
-                                 (leftEdge.y - rightEdge.y) / Screen.height);
+            Rect rect = new Rect(topLeftPoint.x / Screen.width,
+                                 bottomRightPoint.y / Screen.height,
+                                 (bottomRightPoint.x - topLeftPoint.x) / Screen.width,
+                                 (topLeftPoint.y - bottomRightPoint.y) / Screen.height);
 
             // With fullSize 1 and a region half the screen tall, the orthographic size becomes
             // 0.5.
