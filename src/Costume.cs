@@ -130,9 +130,9 @@ public class Costume : MonoBehaviour {
 		Ngui_StatUpdate(_costume);
 	}
 	
-	public void chr_CoustumeUpdate(int n_){
+	public void chr_CoustumeUpdate(int costumeNum){
 		for(int i=0;i<Preview.Length;i++)
-			Preview[i].SetActive(i == n_);
+			Preview[i].SetActive(i == costumeNum);
 	}
 	
 	public void ui_CoustumeUpdate(){

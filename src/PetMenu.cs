@@ -21,7 +21,7 @@ public class PetMenu : MonoBehaviour
 	public GameObject  btnBoxClose;
 	public GameObject go_Box;
 	public Transform TM_FxPoint;
-	GameObject tmpPet;
+	GameObject rndPet;
 	bool bBoxOpen = false;
 		
 	int OldGetPetMoneyTime = 0;
@@ -348,9 +348,9 @@ public class PetMenu : MonoBehaviour
 		yield return new WaitForSeconds(deley);
 		go_Box.SetActive(false);
 		Instantiate(Resources.Load("FX/fx_PetBox"), TM_FxPoint.position, Quaternion.identity);
-		tmpPet = Instantiate(Resources.Load("PREFAB/Pet/" + RndPetName), go_Box.transform.position, Quaternion.identity) as GameObject;
-		tmpPet.transform.parent = go_Box.transform.parent;
-		tmpPet.GetComponent<Pet>().State = Pet.STATE.PetMenu;
+		rndPet = Instantiate(Resources.Load("PREFAB/Pet/" + RndPetName), go_Box.transform.position, Quaternion.identity) as GameObject;
+		rndPet.transform.parent = go_Box.transform.parent;
+		rndPet.GetComponent<Pet>().State = Pet.STATE.PetMenu;
 		csSound.Instance.Play(csSound.TYPE.Present);
 		RndMode();
 		btnBoxClose.SetActive(true);
@@ -358,7 +358,7 @@ public class PetMenu : MonoBehaviour
 	
 	public void btn_RndBoxClose()
 	{
-		Destroy(tmpPet);
+		Destroy(rndPet);
 		winRnd.SetActive(false);
 		winBox.SetActive(false);
 		btnBoxClose.SetActive(false);

@@ -46,7 +46,7 @@ public class StageReward : MonoBehaviour {
 		{
 			// Five units per 190-wide page: with LevelGroup 0, i = 0 sits at -380 and i = 2 at 0,
 			// and each later group, up to the last page, shifts everything left by 950.
-			int tmp = (i - (LevelGroup * 5)) * 190;
+			int pageX = (i - (LevelGroup * 5)) * 190;
 			
 			GameObject go = Instantiate (Resources.Load("PREFAB/ngui_StageRewardUnit"),Vector3.zero,Quaternion.identity) as GameObject;
 			
@@ -56,7 +56,7 @@ public class StageReward : MonoBehaviour {
 			
 			RewardList.Add (go);
 			
-			go.transform.localPosition = new Vector3(tmp - 380,12,0);
+			go.transform.localPosition = new Vector3(pageX - 380,12,0);
 			go.transform.localRotation = Quaternion.identity;
 			go.transform.localScale = Vector3.one;
 			
@@ -131,9 +131,9 @@ public class StageReward : MonoBehaviour {
 		
 		for(int i = 0; i<RewardList.Count; i++)
 		{
-			int tmp = (i - (viewNum * 5)) * 190;
+			int pageX = (i - (viewNum * 5)) * 190;
 			
-			RewardList[i].transform.localPosition = new Vector3(tmp - 380,12,0);
+			RewardList[i].transform.localPosition = new Vector3(pageX - 380,12,0);
 				
 			if(csKey.GetStageReward(i) == true)
 			{
